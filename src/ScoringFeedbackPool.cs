@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class ScoringFeedbackPool : AbstractObjectPool
+{
+    // -----------------------------------  Constructor/Destructors -----------------------------------
+    public ScoringFeedbackPool()
+    {
+    }
+
+    // -----------------------------------  Public interface -----------------------------------
+    protected override string GetPoolContainerObjectName()
+    {
+        return "ScoringFeedbackPool";
+    }
+}
