@@ -160,13 +160,13 @@ public class CharacterGroupController : MonoBehaviour
 
     #region Player Input Processing
     /// <summary>
-    /// Only touches on the right side of the screen trigger a jump, and only on touch down or tap.
+    /// Only touches on the right side of the screen trigger a jump, and only on a press or tap.
     /// </summary>
     public void ProcessPlayerInput(TouchSpecifics gestureDetails)
     {
         if (gestureDetails.AlignmentRight && Leader != null)
         {
-            if (gestureDetails.TouchType == TouchTypes.Down || gestureDetails.TouchType == TouchTypes.Tapped)
+            if (gestureDetails.TouchType == TouchTypes.Pressed || gestureDetails.TouchType == TouchTypes.Tapped)
             {
                 Leader.TryStateChange(GenericCharacterStateController.CharacterStates.jumping);
             }

@@ -695,7 +695,7 @@ public class GameManager : MonoBehaviour
                         // shoot/jump instruction phases, and only on the first contact or a tap,
                         // not for every gesture update.
                         if (gestureDetails.AlignmentRight == true)
-                            if (gestureDetails.TouchType == TouchTypes.TouchPhase_Began || gestureDetails.TouchType == TouchTypes.Tapped)
+                            if (gestureDetails.TouchType == TouchTypes.Pressed || gestureDetails.TouchType == TouchTypes.Tapped)
                             {
                                 tutorialManager.touchFeedback.ShowTouchFeedback(gestureDetails.StartPosition);
                             }

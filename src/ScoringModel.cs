@@ -671,3 +671,12 @@ public class ScoringModel : MonoBehaviour
 		}
 	}
 }
+
+[System.Serializable]
+public class IntUnityEvent : UnityEngine.Events.UnityEvent<int> { }
+
+[System.Serializable]
+public class IntVector3UnityEvent : UnityEngine.Events.UnityEvent<int, Vector3> { }
+
+[System.Serializable]
+public class ScoreUpdateUnityEvent : UnityEngine.Events.UnityEvent<ScoringModel.ScoreUpdate> { }

@@ -11,6 +11,15 @@ using Lean;
 /// </summary>
 public class TutorialManager : MonoBehaviour {
 
+    /// <summary>
+    /// The phases whose instructions ask for a touch: shooting (3) and jumping (6).
+    /// </summary>
+    public enum TutorialPhases
+    {
+        touchInstructionShoot = 3,
+        touchInstructionJump = 6
+    }
+
     [HideInInspector]
     public int currentTutorialPhase;
 
@@ -430,3 +439,6 @@ public class TutorialManager : MonoBehaviour {
     }
 
 }
+
+[System.Serializable]
+public class BoolUnityEvent : UnityEvent<bool> { }

@@ -1,0 +1,12 @@
+// Stand-in for the native haptic-feedback plug-in: prints the vibration asked for.
+using UnityEngine;
+
+public static class HapticPlugin
+{
+    public enum Type { Light, Medium, Heavy }
+
+    public static void PrepareAndPlay(Type type)
+    {
+        Debug.Log("[haptic] " + type);
+    }
+}

@@ -1,0 +1,143 @@
+// Stand-in for UnityEngine's animation (AnimationCurve, AnimationClip, AnimationEvent, Animator): parameters are kept;
+// clips the host attaches (SI AddClip) play their events and m_IsActive keys at step 6 of each frame.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+namespace UnityEngine;
+
+public struct Keyframe
+{
+    public float time, value;
+    public Keyframe(float time, float value) { this.time = time; this.value = value; }
+}
+
+[Serializable]
+public class AnimationCurve
+{
+    List<Keyframe> list = new();
+    public AnimationCurve() { }
+    public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+    public Keyframe[] keys { get => list.ToArray(); set => list = value.OrderBy(k => k.time).ToList(); }
+    public int length => list.Count;
+    public int AddKey(float time, float value)
+    {
+        int i = list.FindIndex(k => k.time > time);
+        list.Insert(i < 0 ? i = list.Count : i, new Keyframe(time, value));
+        return i;
+    }
+    // Linear between keys, clamped outside.
+    public float Evaluate(float t)
+    {
+        if (list.Count == 0) return 0f;
+        int i = list.FindIndex(k => k.time >= t);
+        if (i <= 0) return list[i < 0 ? list.Count - 1 : 0].value;
+        Keyframe a = list[i - 1], b = list[i];
+        return Mathf.LerpUnclamped(a.value, b.value, (t - a.time) / (b.time - a.time));
+    }
+    public static AnimationCurve Linear(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
+    public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) => Linear(t0, v0, t1, v1);
+}
+
+public class AnimationEvent
+{
+    public string functionName = "", stringParameter = "";
+    public float time, floatParameter;
+    public int intParameter;
+}
+
+public class AnimationClip : Object
+{
+    List<AnimationEvent> eventList = new();
+    internal readonly List<(string path, AnimationCurve curve)> activeCurves = new List<(string, AnimationCurve)>();
+    public AnimationEvent[] events { get => eventList.ToArray(); set => eventList = value.ToList(); }
+    public void AddEvent(AnimationEvent evt) => eventList.Add(evt);
+    // Only typeof(GameObject) + "m_IsActive" is honoured: at each key the object at the path is SetActive(value != 0).
+    public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+    {
+        if (type == typeof(GameObject) && propertyName == "m_IsActive") activeCurves.Add((relativePath ?? "", curve));
+    }
+    public float length => eventList.Select(e => e.time).Concat(activeCurves.SelectMany(c => c.curve.keys.Select(k => k.time))).DefaultIfEmpty(0f).Max();
+}
+
+public enum AnimatorUpdateMode { Normal = 0, UnscaledTime = 2 }
+
+public class Animator : Behaviour
+{
+    class Play { public AnimationClip clip; public float time, done = -1f; public bool fresh = true; }
+    Dictionary<string, bool> bools = new();
+    Dictionary<string, int> ints = new();
+    Dictionary<string, float> floats = new();
+    Dictionary<string, AnimationClip> clips = new();
+    List<Play> playing = new();
+    public AnimatorUpdateMode updateMode;
+
+    // An Instantiate copy gets its own parameters and no playing clip.
+    internal void Copied()
+    {
+        bools = new Dictionary<string, bool>(bools); ints = new Dictionary<string, int>(ints);
+        floats = new Dictionary<string, float>(floats); clips = new Dictionary<string, AnimationClip>(clips);
+        playing = new List<Play>();
+    }
+
+    // (SI) key: a trigger name, or "name=value" for SetBool/SetInteger ("selected" alone means "selected=true").
+    public void AddClip(string key, AnimationClip clip) => clips[key] = clip;
+    public void SetTrigger(string name) { bools[name] = true; Start(name); }
+    public void ResetTrigger(string name) => bools[name] = false;
+    public void SetBool(string name, bool value)
+    {
+        bools[name] = value;
+        if (!Start(name + "=" + (value ? "true" : "false")) && value) Start(name);
+    }
+    public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
+    public void SetInteger(string name, int value) { ints[name] = value; Start(name + "=" + value.ToString(CultureInfo.InvariantCulture)); }
+    public int GetInteger(string name) => ints.TryGetValue(name, out var v) ? v : 0;
+    public void SetFloat(string name, float value) => floats[name] = value;
+    public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
+
+    // (Re)starts the clip of that key at time 0.
+    bool Start(string key)
+    {
+        if (!clips.TryGetValue(key, out var clip) || clip == null) return false;
+        playing.RemoveAll(p => p.clip == clip);
+        playing.Add(new Play { clip = clip });
+        if (!Engine.animators.Contains(this)) Engine.animators.Add(this);
+        return true;
+    }
+
+    // Step 6: advance each clip (not in its first step), apply the keys and events reached, stop after the last one.
+    internal void Step()
+    {
+        if (destroyed || go.asset) { Engine.animators.Remove(this); return; }
+        if (!enabled || !go.activeInHierarchy) return;
+        float dt = updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime;
+        foreach (var p in playing.ToArray())
+        {
+            if (p.fresh) p.fresh = false; else p.time += dt;
+            float from = p.done, to = p.time + 1e-5f;
+            p.done = p.time;
+            foreach (var (path, curve) in p.clip.activeCurves.ToArray())
+                foreach (var k in curve.keys.Where(k => k.time > from && k.time <= to))
+                {
+                    var t = path == "" ? transform : transform.Find(path);
+                    if (t != null) t.gameObject.SetActive(k.value != 0f);
+                }
+            foreach (var e in p.clip.events.Where(e => e.time > from && e.time <= to).OrderBy(e => e.time))
+                if (!destroyed) Fire(e);
+            if (to >= p.clip.length) playing.Remove(p);
+        }
+        if (playing.Count == 0) Engine.animators.Remove(this);
+    }
+    // Like SendMessage; the argument follows the method's parameter type.
+    void Fire(AnimationEvent e)
+    {
+        foreach (var mb in go.comps.OfType<MonoBehaviour>().ToArray())
+        {
+            var p = Engine.ParameterType(mb, e.functionName);
+            object arg = p == typeof(int) ? e.intParameter : p == typeof(float) ? e.floatParameter
+                : p == typeof(string) ? e.stringParameter : p == typeof(AnimationEvent) ? (object)e : null;
+            if (!mb.destroyed) Engine.Send(mb, e.functionName, arg);
+        }
+    }
+}
