@@ -236,7 +236,7 @@ public static class GameScene
         Set(menu, "scoringViewManager", scoringView);
 
         // The boat of the menu and its long intro, whose clip drives IntroAnimation.
-        GameObject boat = Obj("Boat", null, -2f, -1.5f);
+        GameObject boat = Obj("Boat", t, -2f, -1.5f);
         Sprite(boat, 6f, 2f);
         IntroAnimation intro = Add<IntroAnimation>(boat);
         intro.baseSkeleton = Add<SkeletonAnimation>(Obj("BoatBase", boat.transform));

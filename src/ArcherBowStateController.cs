@@ -44,9 +44,7 @@ public class ArcherBowStateController : MonoBehaviour
         if (guide.activeSelf)
         {
             // The guide marks where the arrow would be a moment after its release.
-            Vector3 velocity = ArrowVector();
-            velocity.x *= GamePlayVariables.Instance.forceMultiplier.x;
-            velocity.y *= GamePlayVariables.Instance.forceMultiplier.y;
+            Vector3 velocity = CalculateArrowVector();
             float gravity = 9.81f * GamePlayVariables.Instance.projectileGravityMultiplier;
             guide.transform.position = LaunchPosition() + velocity * guidePreviewTime + Vector3.down * (0.5f * gravity * guidePreviewTime * guidePreviewTime);
         }
@@ -73,17 +71,23 @@ public class ArcherBowStateController : MonoBehaviour
             return;
         }
         Vector3 launchPosition = LaunchPosition();
-        _bow.ArcherReleaseBow(ArrowVector(), LeanTouchController.Instance.LastStartPos, LeanTouchController.Instance.DraggedPos,
+        _bow.ArcherReleaseBow(CalculateArrowVector(), LeanTouchController.Instance.LastStartPos, LeanTouchController.Instance.DraggedPos,
             GamePlayVariables.Instance.forceMultiplier, GamePlayVariables.Instance.maxBowForce, GamePlayVariables.Instance.projectileGravityMultiplier,
             launchPosition.x, launchPosition.y, _character.IsAirborne, _character.HasPowerUp(PoolableObject.Types.PowerUp_TNT),
             Time.time - _drawStartTime <= quickShotMaxDrawDuration);
         _lastShotTime = Time.time;
     }
 
-    // The bow is pulled back: the arrow flies opposite to the drag.
-    private Vector3 ArrowVector()
+    /// <summary>
+    /// The arrow's speed: the bow is pulled back, so the arrow flies opposite to the drag, as fast as the drag is
+    /// long times the character's force multiplier, up to its maximum bow force.
+    /// </summary>
+    private Vector3 CalculateArrowVector()
     {
-        return LeanTouchController.Instance.LastStartPos - LeanTouchController.Instance.DraggedPos;
+        Vector3 pull = LeanTouchController.Instance.LastStartPos - LeanTouchController.Instance.DraggedPos;
+        Vector2 forceMultiplier = GamePlayVariables.Instance.forceMultiplier;
+        Vector3 arrowVector = new Vector3(pull.x * forceMultiplier.x, pull.y * forceMultiplier.y, 0f);
+        return arrowVector.normalized * Mathf.Min(arrowVector.magnitude, GamePlayVariables.Instance.maxBowForce);
     }
 
     private Vector3 LaunchPosition()

@@ -50,7 +50,7 @@ public class AnimationEvent
 public class AnimationClip : Object
 {
     List<AnimationEvent> eventList = new();
-    internal readonly List<(string path, AnimationCurve curve)> activeCurves = new List<(string, AnimationCurve)>();
+    internal readonly List<(string path, AnimationCurve curve)> activeCurves = new();
     public AnimationEvent[] events { get => eventList.ToArray(); set => eventList = value.ToList(); }
     public void AddEvent(AnimationEvent evt) => eventList.Add(evt);
     // Only typeof(GameObject) + "m_IsActive" is honoured: at each key the object at the path is SetActive(value != 0).
@@ -83,21 +83,21 @@ public class Animator : Behaviour
 
     // (SI) key: a trigger name, or "name=value" for SetBool/SetInteger ("selected" alone means "selected=true").
     public void AddClip(string key, AnimationClip clip) => clips[key] = clip;
-    public void SetTrigger(string name) { bools[name] = true; Start(name); }
+    public void SetTrigger(string name) { bools[name] = true; Begin(name); }
     public void ResetTrigger(string name) => bools[name] = false;
     public void SetBool(string name, bool value)
     {
         bools[name] = value;
-        if (!Start(name + "=" + (value ? "true" : "false")) && value) Start(name);
+        if (!Begin(name + "=" + (value ? "true" : "false")) && value) Begin(name);
     }
     public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
-    public void SetInteger(string name, int value) { ints[name] = value; Start(name + "=" + value.ToString(CultureInfo.InvariantCulture)); }
+    public void SetInteger(string name, int value) { ints[name] = value; Begin(name + "=" + value.ToString(CultureInfo.InvariantCulture)); }
     public int GetInteger(string name) => ints.TryGetValue(name, out var v) ? v : 0;
     public void SetFloat(string name, float value) => floats[name] = value;
     public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
 
     // (Re)starts the clip of that key at time 0.
-    bool Start(string key)
+    bool Begin(string key)
     {
         if (!clips.TryGetValue(key, out var clip) || clip == null) return false;
         playing.RemoveAll(p => p.clip == clip);
@@ -116,7 +116,7 @@ public class Animator : Behaviour
         {
             if (p.fresh) p.fresh = false; else p.time += dt;
             float from = p.done, to = p.time + 1e-5f;
-            p.done = p.time;
+            p.done = to;
             foreach (var (path, curve) in p.clip.activeCurves.ToArray())
                 foreach (var k in curve.keys.Where(k => k.time > from && k.time <= to))
                 {
