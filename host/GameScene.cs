@@ -462,6 +462,7 @@ public static class GameScene
             tutorialAnimator.AddClip("phase=" + phase, clip);
         }
         tutorialAnimator.AddClip("Hit", Clip(Key("TutoHit", 0f, true)));
+        tutorialAnimator.AddClip("Next", Clip(Key("TutoHit", 0f, false)));
         tutorialAnimator.AddClip("Skip", Clip(Key("", 0f, false)));
         Set(tutorial, "_tutorialAnimator", tutorialAnimator);
 

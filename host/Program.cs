@@ -70,7 +70,9 @@ public static class Program
                     Engine.Frame();
                     break;
                 case "key":
+                    // The key is down for one frame and seen released the next one.
                     Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+                    Engine.Frame();
                     Engine.Frame();
                     break;
                 case "click":

@@ -285,7 +285,8 @@ public static class Engine
     static void Triggers()
     {
         var cols = objects.Where(g => g.activeInHierarchy).SelectMany(g => g.comps.OfType<Collider2D>()).Where(c => c.enabled && !c.destroyed).ToList();
-        var boxes = cols.Select(c => c.bounds).ToList();
+        // 2D physics: depth does not matter.
+        var boxes = cols.Select(c => { var b = c.bounds; b.center = new Vector3(b.center.x, b.center.y, 0f); return b; }).ToList();
         var now = new List<(Collider2D, Collider2D)>();
         for (int i = 0; i < cols.Count; i++)
             for (int j = i + 1; j < cols.Count; j++)
