@@ -67,6 +67,52 @@ public sealed class Play : IDisposable
         return screen.ToString();
     }
 
+    /// <summary>
+    /// Runs frames until the condition holds; fails after that many seconds of game time.
+    /// </summary>
+    public Play Until(Func<bool> condition, float seconds = 60f)
+    {
+        for (int frame = 0; !condition(); frame++)
+        {
+            Assert.True(frame < seconds * 60, "still waiting after " + seconds + " s");
+            Engine.Frame();
+        }
+        return this;
+    }
+
+    public GenericCharacterStateController Leader
+    {
+        get { return Get<GenericCharacterStateController>(); }
+    }
+
+    /// <summary>
+    /// After the delay between shots, drags on the left of the screen so that the arrow meets the target where it
+    /// will be. The arrow flies opposite to the drag, at the drag's length times the character's force multiplier.
+    /// </summary>
+    public Play ShootAt(GameObject target, float speed = 20f)
+    {
+        GamePlayVariables variables = GamePlayVariables.Instance;
+        // The bow can be drawn again once the character's delay between shots is over.
+        Do("wait " + GamePlayVariables.Instance.minDelayBetweenShots);
+        Vector3 start = target.transform.position;
+        Engine.Frame();
+        float targetSpeed = (target.transform.position.x - start.x) * 60f / Mathf.Max(variables.CurrentBulletTimeCoef, 0.01f);
+        Vector3 launch = Leader.transform.position + new Vector3(0.5f, 0.7f, 0f);
+        float gravity = 9.81f * variables.projectileGravityMultiplier;
+        float flightTime = 0f, angle = 0f;
+        for (int i = 0; i < 5; i++)
+        {
+            // The arrow leaves on the third frame from now.
+            Vector3 aim = target.transform.position - launch + Vector3.right * targetSpeed * (flightTime + 3f / 60f);
+            float v2 = speed * speed;
+            angle = (float)Math.Atan((v2 - Math.Sqrt(v2 * v2 - gravity * (gravity * aim.x * aim.x + 2 * aim.y * v2))) / (gravity * aim.x));
+            flightTime = aim.x / (speed * Mathf.Cos(angle));
+        }
+        string end = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} {1}",
+            300 - speed * Mathf.Cos(angle) / variables.forceMultiplier.x, 500 - speed * Mathf.Sin(angle) / variables.forceMultiplier.y);
+        return Do("down 300 500", "move " + end, "up " + end);
+    }
+
     public string Text(string name)
     {
         GameObject go = GameObject.Find(name);
