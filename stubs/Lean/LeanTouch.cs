@@ -10,7 +10,6 @@ namespace Lean
         public int Index;
         public Vector2 ScreenPosition;
         public Vector2 StartScreenPosition;
-        public Vector2 LastScreenPosition;
     }
 
     public class LeanTouch : MonoBehaviour
@@ -49,13 +48,12 @@ namespace Lean
                 if (kind == Kind.Down)
                 {
                     if (finger != null) Fingers.Remove(finger);
-                    finger = new LeanFinger { Index = index, ScreenPosition = pos, StartScreenPosition = pos, LastScreenPosition = pos };
+                    finger = new LeanFinger { Index = index, ScreenPosition = pos, StartScreenPosition = pos };
                     Fingers.Add(finger);
                     OnFingerDown?.Invoke(finger);
                     continue;
                 }
                 if (finger == null) continue;
-                finger.LastScreenPosition = finger.ScreenPosition;
                 finger.ScreenPosition = pos;
                 if (kind == Kind.Move)
                 {

@@ -14,7 +14,7 @@ namespace PaperPlaneTools
 
     public class Alert
     {
-        public enum ButtonType { Positive, Negative, Neutral }
+        public enum ButtonType { Positive, Negative }
 
         private readonly string title, message;
         private string positiveText, negativeText;

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public static class HapticPlugin
 {
-    public enum Type { Light, Medium, Heavy }
+    public enum Type { Light }
 
     public static void PrepareAndPlay(Type type)
     {

@@ -5,11 +5,10 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid,
-        UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum ProductType { NonConsumable }
+    public enum PurchaseProcessingResult { Complete }
+    public enum PurchaseFailureReason { ProductUnavailable, PaymentDeclined }
+    public enum InitializationFailureReason { PurchasingUnavailable }
 
     public interface IPurchasingModule { }
 
@@ -38,7 +37,6 @@ namespace UnityEngine.Purchasing
     {
         internal Product(ProductDefinition definition) { this.definition = definition; }
         public ProductDefinition definition { get; }
-        public bool availableToPurchase { get { return true; } }
         public bool hasReceipt { get; internal set; }
     }
 

@@ -19,12 +19,10 @@ public class Text : MaskableGraphic
 {
     string _text = "";
     public virtual string text { get => _text; set => _text = value; }
-    public int fontSize = 14;
 }
 public class Image : MaskableGraphic
 {
     public Sprite sprite;
-    public float fillAmount = 1f;
 }
 
 public struct Navigation

@@ -37,7 +37,6 @@ public class AnimationCurve
         return Mathf.LerpUnclamped(a.value, b.value, (t - a.time) / (b.time - a.time));
     }
     public static AnimationCurve Linear(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
-    public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) => Linear(t0, v0, t1, v1);
 }
 
 public class AnimationEvent
@@ -61,8 +60,6 @@ public class AnimationClip : Object
     public float length => eventList.Select(e => e.time).Concat(activeCurves.SelectMany(c => c.curve.keys.Select(k => k.time))).DefaultIfEmpty(0f).Max();
 }
 
-public enum AnimatorUpdateMode { Normal = 0, UnscaledTime = 2 }
-
 public class Animator : Behaviour
 {
     class Play { public AnimationClip clip; public float time, done = -1f; public bool fresh = true; }
@@ -71,7 +68,6 @@ public class Animator : Behaviour
     Dictionary<string, float> floats = new();
     Dictionary<string, AnimationClip> clips = new();
     List<Play> playing = new();
-    public AnimatorUpdateMode updateMode;
 
     // An Instantiate copy gets its own parameters and no playing clip.
     internal void Copied()
@@ -111,7 +107,7 @@ public class Animator : Behaviour
     {
         if (destroyed || go.asset) { Engine.animators.Remove(this); return; }
         if (!enabled || !go.activeInHierarchy) return;
-        float dt = updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime;
+        float dt = Time.deltaTime;
         foreach (var p in playing.ToArray())
         {
             if (p.fresh) p.fresh = false; else p.time += dt;

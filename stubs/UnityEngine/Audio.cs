@@ -13,7 +13,7 @@ public class AudioSource : Behaviour
 {
     public AudioClip clip;
     public float volume = 1f, pitch = 1f;
-    public bool loop, mute, playOnAwake;
+    public bool loop;
     bool playing;
     double startedAt;
     float Elapsed => (float)(Engine.unscaledTime - startedAt);

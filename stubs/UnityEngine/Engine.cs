@@ -249,7 +249,6 @@ public static class Engine
     {
         foreach (var t in timers) if (t.owner == mb && (name == null || t.name == name)) t.dead = true;
     }
-    internal static bool HasTimer(MonoBehaviour mb, string name) => timers.Any(t => !t.dead && t.owner == mb && t.name == name);
 
     // ---- coroutines: the first step runs at once; the others at step 4 of a later frame
     internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
@@ -274,11 +273,9 @@ public static class Engine
         co.wait = co.routine.Current;
         co.frame = frameCount;
         if (co.wait is WaitForSeconds w) co.resumeAt = time + w.seconds;
-        else if (co.wait is WaitForSecondsRealtime r) co.resumeAt = unscaledTime + r.seconds;
     }
     static bool Ready(Coroutine co) => frameCount > co.frame && (co.wait is Coroutine other ? other.done
-        : co.wait is WaitForSeconds ? time + Eps >= co.resumeAt : co.wait is WaitForSecondsRealtime ? unscaledTime + Eps >= co.resumeAt : true);
-    internal static void Kill(Coroutine co) { if (co != null) co.done = true; }
+        : co.wait is WaitForSeconds ? time + Eps >= co.resumeAt : true);
     internal static void KillCoroutines(MonoBehaviour mb) { foreach (var co in coroutines) if (co.owner == mb) co.done = true; }
 
     // ---- 2D triggers: enter when a pair starts to overlap, exit when it stops or a side goes away
@@ -417,9 +414,4 @@ public sealed class WaitForSeconds : YieldInstruction
 {
     internal readonly float seconds;
     public WaitForSeconds(float seconds) { this.seconds = seconds; }
-}
-public class WaitForSecondsRealtime
-{
-    internal readonly float seconds;
-    public WaitForSecondsRealtime(float time) { seconds = time; }
 }

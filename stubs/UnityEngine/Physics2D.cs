@@ -10,7 +10,7 @@ public class Collider2D : Behaviour
 
 public class BoxCollider2D : Collider2D
 {
-    public Vector2 size = Vector2.one;
+    public Vector2 size = new Vector2(1, 1);
     // center = position + offset × lossyScale, size = size × |lossyScale|.
     public override Bounds bounds
     {

@@ -6,7 +6,6 @@ namespace UnityEngine;
 public class Camera : Behaviour
 {
     public float orthographicSize = 5f;
-    public bool orthographic { get => true; set { } }
     public float aspect => (float)Screen.width / Screen.height;
     public int pixelWidth => Screen.width;
     public int pixelHeight => Screen.height;
@@ -46,7 +45,6 @@ public class SpriteRenderer : Renderer
 {
     public Sprite sprite;
     public Color color = Color.white;
-    public bool flipX;
     // Centered on the position; sprite size × |lossyScale| (zero without sprite).
     public override Bounds bounds
     {

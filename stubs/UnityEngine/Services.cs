@@ -11,10 +11,8 @@ public static class Time
 {
     public static float deltaTime => Engine.timeScale / 60f;
     public static float unscaledDeltaTime => 1f / 60f;
-    public static float fixedDeltaTime => 1f / 60f;
     public static float time => (float)Engine.time;
     public static float unscaledTime => (float)Engine.unscaledTime;
-    public static float realtimeSinceStartup => (float)Engine.unscaledTime;
     public static int frameCount => Engine.frameCount;
     public static float timeScale { get => Engine.timeScale; set => Engine.timeScale = Math.Max(0f, value); }
 }
@@ -108,7 +106,6 @@ public struct LayerMask
         if (!names.Contains(layerName)) names.Add(layerName);
         return 8 + names.IndexOf(layerName);
     }
-    public static string LayerToName(int layer) => layer == 0 ? "Default" : layer >= 8 && layer - 8 < names.Count ? names[layer - 8] : "";
 }
 
 public class MissingReferenceException : Exception { public MissingReferenceException(string message) : base(message) { } }
@@ -116,7 +113,5 @@ public class MissingReferenceException : Exception { public MissingReferenceExce
 [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-[AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 public sealed class RequireComponent : Attribute { public Type m_Type0; public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; } }
