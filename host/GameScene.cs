@@ -81,7 +81,9 @@ public static class GameScene
         Add<ScoringModel>(managers);
         Add<PowerUpsModel>(managers);
         Add<GameManagerCheatMode>(managers);
-        Set(Add<HudColorManager>(managers), "hudGraphics", new List<Graphic> { scoringView.scoreText, scoringView.lvlText, scoringView.coinText });
+        HudColorManager hudColor = Add<HudColorManager>(managers);
+        Set(hudColor, "hudGraphics", new List<Graphic> { scoringView.scoreText, scoringView.lvlText, scoringView.coinText });
+        Set(hudColor, "darkZoneColor", new Color(0.6f, 0.6f, 1f));
         BuildTutorial(managers, tutorialBrickSpawner);
         GameManager gameManager = Add<GameManager>(managers);
         Set(gameManager, "powerUpPanel", powerUpPanel);
@@ -232,7 +234,12 @@ public static class GameScene
         Set(menu, "startButton", UIButton("StartButton", t, "Start"));
         Set(menu, "shopButton", UIButton("ShopButton", t, "Shop"));
         Set(menu, "menuCamera", menuCamera);
-        Set(menu, "flashAnimator", Add<Animator>(Obj("Flash", t, 0f, 0f, 0f, true)));
+        // The death flash stays on screen when the menu is hidden.
+        GameObject flash = Obj("Flash", null, 0f, 0f, 0f, true);
+        Add<Image>(Obj("DeathFlash", flash.transform, 0f, 0f, 0f, true)).gameObject.SetActive(false);
+        Animator flashAnimator = Add<Animator>(flash);
+        flashAnimator.AddClip("Flash", Clip(Key("DeathFlash", 0f, true), Key("DeathFlash", 0.3f, false)));
+        Set(menu, "flashAnimator", flashAnimator);
         Set(menu, "scoringViewManager", scoringView);
 
         // The boat of the menu and its long intro, whose clip drives IntroAnimation.

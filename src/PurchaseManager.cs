@@ -61,10 +61,6 @@ public class PurchaseManager : MonoBehaviour, IStoreListener
             PlayerPrefs.SetInt(ScoringModel.COIN_DOUBLER_ACTIVE, 1);
         else if (productId == RemoveAds)
             PlayerPrefs.SetInt(ADS_REMOVED, 1);
-
-        // The bought card stops offering its article.
-        if (MenuShop.Instance != null)
-            MenuShop.Instance.UpdateArticles();
         return PurchaseProcessingResult.Complete;
     }
 

@@ -34,7 +34,5 @@ public class ScoringFeedbackDisplay : MonoBehaviour
     private void EndDisplay()
     {
         FeedbackDisplayEndedEvent.Invoke(gameObject);
-        // The owner listens again on each display.
-        FeedbackDisplayEndedEvent.RemoveAllListeners();
     }
 }

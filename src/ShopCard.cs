@@ -64,10 +64,10 @@ public class ShopCard : MonoBehaviour
                 priceText.text = "+" + variables.rewardedVideoEarnCoin;
                 break;
             case MenuShop.ShopArticleType.CoinDoubler:
-                offered = SetStorePrice(ScoringModel.COIN_DOUBLER_ACTIVE);
-                break;
             case MenuShop.ShopArticleType.AdsRemover:
-                offered = SetStorePrice(PurchaseManager.ADS_REMOVED);
+                // Paid with money through the store.
+                currentPrice = 0;
+                priceText.text = LanguageManager.Instance.GetTextValue("StorePrice");
                 break;
         }
         button.interactable = available && offered;
@@ -91,17 +91,6 @@ public class ShopCard : MonoBehaviour
         }
         SetPrice(prices[level]);
         return true;
-    }
-
-    /// <summary>
-    /// Store articles are paid with money, once: a recorded purchase is not offered again.
-    /// </summary>
-    private bool SetStorePrice(string purchasedKey)
-    {
-        currentPrice = 0;
-        bool purchased = PlayerPrefs.GetInt(purchasedKey) == 1;
-        priceText.text = LanguageManager.Instance.GetTextValue(purchased ? "Purchased" : "StorePrice");
-        return !purchased;
     }
 
     private void OnClick()

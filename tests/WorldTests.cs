@@ -56,6 +56,7 @@ public class WorldTests
             SpriteRenderer darkFilter = GameObject.Find("DarkFilter").GetComponent<SpriteRenderer>();
             play.Until(() => darkFilter.enabled, 30f);
             Assert.Equal(0f, GameObject.Find("MusicLayer0").GetComponent<AudioSource>().volume);
+            Assert.NotEqual(Color.white, GameObject.Find("ScoreText").GetComponent<Text>().color);
             ScoringModel scoring = play.Get<ScoringModel>();
             int before = scoring.currentScore;
             var darkBirds = Object.FindObjectsOfType<EnemyOnDamage>()
@@ -120,6 +121,8 @@ public class WorldTests
             Assert.False(GamePlayVariables.Instance.WorldIsMoving);
             Assert.False(GamePlayVariables.Instance.IsGameStarted);
             Assert.Equal(1, GamePlayVariables.Instance.deathCount);
+            play.Do("wait 0.1");
+            Assert.NotNull(GameObject.Find("DeathFlash"));
             float y = play.Leader.transform.position.y;
             play.Do("wait 0.5");
             Assert.True(play.Leader.transform.position.y < y, "the dead character falls");
