@@ -162,4 +162,24 @@ public class GameOverTests
             Assert.Equal(alerts, play.Log.Count(line => line.StartsWith("[alert] Do you")));
         }
     }
+
+    [Fact]
+    public void InDebugModeThePausePanelAndTheWKeyDriveTheRun()
+    {
+        using (Play play = new Play())
+        {
+            GamePlayVariables.Instance.debugMode = true;
+            play.StartRun().Do("key Escape");
+            Assert.Contains("DebugText: Invincible: False", play.Screen());
+            play.Do("click InvincibleButton", "click DifficultyButton", "click DifficultyButton", "click ResumeButton");
+            Assert.True(GamePlayVariables.Instance.invincible);
+            // The world gets harder with the performance level: it goes faster.
+            Assert.Equal(2, play.Get<PerformanceLevel>().CurrentPerformanceLevel);
+            Assert.Equal(7f, GamePlayVariables.Instance.WorldSpeed);
+            play.Do("key W");
+            Assert.False(GamePlayVariables.Instance.WorldIsMoving);
+            play.Do("key W");
+            Assert.True(GamePlayVariables.Instance.WorldIsMoving);
+        }
+    }
 }
