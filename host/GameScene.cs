@@ -283,12 +283,15 @@ public static class GameScene
     {
         GameObject slot = Obj(name + "Slot", menu, 0f, 0f, 0f, true);
         Animator slotAnimator = Add<Animator>(slot);
-        Text count = UIText("ObjCount", slot.transform);
+        Text count = UIText(name + "ObjCount", slot.transform);
         UIText("QuestionMark", slot.transform, "QuestionMark").gameObject.SetActive(false);
         UIText(name + "Hint", slot.transform, type == null ? "ComingSoon" : "UnlockHint").gameObject.SetActive(false);
-        slotAnimator.AddClip("locked=false", Clip(Key("ObjCount", 0f, false)));
-        slotAnimator.AddClip("update=true", Clip(Key("ObjCount", 0f, false), Key("QuestionMark", 0f, true)));
+        slotAnimator.AddClip("locked=false", Clip(Key(name + "ObjCount", 0f, false)));
+        slotAnimator.AddClip("update=true", Clip(Key(name + "ObjCount", 0f, false), Key("QuestionMark", 0f, true)));
         slotAnimator.AddClip("Objective", Clip(Key(name + "Hint", 0f, true), Key(name + "Hint", 2f, false)));
+        UIText(name + "Selected", slot.transform, "Selected").gameObject.SetActive(false);
+        slotAnimator.AddClip("selected=true", Clip(Key(name + "Selected", 0f, true)));
+        slotAnimator.AddClip("selected=false", Clip(Key(name + "Selected", 0f, false)));
         Image cursor = Add<Image>(Obj("Cursor", slot.transform, 0f, 0f, 0f, true));
 
         GameObject viking;

@@ -22,9 +22,9 @@ public class MenuTests
             play.Do("wait 5");
             string screen = play.Screen();
             foreach (string shown in new[] { "LvlText: Lvl 0", "CoinText: 0", "TouchToStartText: Touch to start", "[StartButton]", "[ShopButton]",
-                "[NottButton]", "ObjCount: 2", "ObjCount: 4", "QuestionMark: ?", "Render_Nott @" })
+                "[NottButton]", "NottSelected: Selected", "CrossbowObjCount: 2", "BerserkObjCount: 4", "QuestionMark: ?", "Render_Nott @" })
                 Assert.Contains(shown, screen);
-            Assert.DoesNotContain("ObjCount: 0", screen);
+            Assert.DoesNotContain("NottObjCount", screen);
 
             bool launched = false;
             MenuManager.Instance.OnGameLaunchedEvent.AddListener(() => launched = true);
@@ -43,6 +43,8 @@ public class MenuTests
             play.Do("wait 4.5", "click CrossbowButton");
             CharacterSelect select = play.Get<CharacterSelect>();
             Assert.Equal(1, select.GetCharacterSelectedIndex());
+            Assert.Contains("CrossbowSelected: Selected", play.Do("wait 0.1").Screen());
+            Assert.DoesNotContain("NottSelected", play.Screen());
             Assert.Equal(GamePlayVariables.Instance.crossbowMaxBowForce, GamePlayVariables.Instance.maxBowForce);
             play.Do("click BerserkButton", "wait 0.1");
             Assert.Contains("BerserkHint: Objectives needed to unlock", play.Screen());
