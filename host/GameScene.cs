@@ -758,7 +758,7 @@ public static class GameScene
     /// <summary>
     /// Sets a serialized field, as the editor does for the fields shown in the inspector.
     /// </summary>
-    public static T Set<T>(T target, string field, object value)
+    private static T Set<T>(T target, string field, object value)
     {
         for (Type type = target.GetType(); type != null; type = type.BaseType)
         {

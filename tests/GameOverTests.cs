@@ -96,6 +96,23 @@ public class GameOverTests
     }
 
     [Fact]
+    public void ASkippedAdvertOrTheEndOfTheCountdownFinishesTheGameOver()
+    {
+        using (Play play = new Play())
+        {
+            DieOnTheSpike(play).Do("click ReviveButton", "ad Skipped", "wait 1.2");
+            Assert.Equal(0, GamePlayVariables.Instance.pubReviveCount);
+            Assert.NotNull(play.Text("EndScoreText"));
+            play.Do("click RestartButton", "wait 0.1");
+            DieOnTheSpike(play).Do("wait 4.5");
+            Assert.Null(play.Text("EndScoreText"));
+            play.Do("wait 1.7");
+            Assert.Null(play.Text("ReviveCountdown"));
+            Assert.NotNull(play.Text("EndScoreText"));
+        }
+    }
+
+    [Fact]
     public void RestartReloadsTheSceneWithTheNewTotal()
     {
         using (Play play = new Play("TUTORIAL_ALREADY_SEEN_PREF=1\nTOTAL_COINS=7\n"))

@@ -8,8 +8,9 @@ using Xunit;
 public class TutorialTests
 {
     [Fact]
-    public void SkipEndsTheTutorialAndStartsTheRun()
+    public void SkipEndsTheTutorialAndStartsTheRunAndTheNextLaunchSkipsIt()
     {
+        string prefs;
         using (Play play = new Play(""))
         {
             play.StartRun().Do("wait 2");
@@ -21,6 +22,13 @@ public class TutorialTests
             Assert.Contains("Objective1: Kill 1 birds in a run", play.Screen());
             play.Do("wait 6");
             Assert.Contains("Enemy_Flying_Bird @", play.Screen());
+            prefs = play.Prefs;
+        }
+        using (Play nextLaunch = new Play(prefs))
+        {
+            nextLaunch.StartRun().Do("wait 2");
+            Assert.DoesNotContain("Tuto1", nextLaunch.Screen());
+            Assert.Contains("ScoreText: ", nextLaunch.Screen());
         }
     }
 
