@@ -122,13 +122,17 @@ public class RunTests
             // Long (10 units or more), quick, reverse and jump shots multiply: 100 x 1.5 x 2 x 2 x 1.5 = 900, +10 % combo.
             scoring.ProcessScoringAction(new ScoringModel.ActionScoringData
             {
-                basePoints = 100, coin = 2, baseActionLabel = ScoringModel.SCORING_ACTION_BASE_HEAD, actionWeaponSuffix = "Shot",
+                basePoints = 100, coin = 2, baseActionLabel = ScoringModel.SCORING_ACTION_BASE_HEAD, actionWeaponSuffix = "Shot", isHeadshot = true,
                 quickShot = true, backwardShot = true, jumpShot = true, projectileFinalPos = new Vector3(12f, 0f, 0f)
             });
             Assert.Equal("Quick Reverse Long Jump Head  Shot", update.actionLabel);
             Assert.Equal(990, update.actionScore);
             Assert.Equal(score + 990, scoring.currentScore);
             Assert.Equal(2, scoring.currentCoin);
+            // A head shot goes to the shot history with its sound and counts.
+            Assert.Contains("Label: Quick Reverse Long Jump Head  Shot", play.Screen());
+            Assert.Contains("[audio] SFX_shot_head", play.Log);
+            Assert.Equal(1, scoring.headRunCounter);
 
             // Under 4 units it is a close shot, from 4 to 10 a plain one.
             scoring.ProcessScoringAction(new ScoringModel.ActionScoringData { basePoints = 100, actionWeaponSuffix = "Shot", projectileFinalPos = new Vector3(2f, 0f, 0f) });
