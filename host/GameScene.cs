@@ -503,14 +503,7 @@ public static class GameScene
         tutorial.touchFeedback = Add<TouchFeedback>(touchFeedback);
         Set(tutorial.touchFeedback, "feedbackImage", Add<Image>(Obj("TouchFeedbackImage", touchFeedback.transform, 0f, 0f, 0f, true)));
 
-        // The tutorial spike: a hazard whose weapon collider hurts the character.
-        GameObject spike = Obj("Spike_Tuto");
-        Sprite(spike, 1f, 1f);
-        Add<HazardController>(spike);
-        GameObject weapon = Obj("SpikeWeapon", spike.transform);
-        Add<HazardWeaponCollision>(weapon);
-        Box(weapon, 0.9f, 1f, 0f, 0.5f);
-        Set(tutorial, "spikeTutoPrefab", Engine.MakePrefab(spike));
+        Set(tutorial, "spikeTutoPrefab", Engine.MakePrefab(Spike("Spike_Tuto", null)));
     }
 
     // ----------------------------------------------------------------- world and pools
@@ -581,12 +574,7 @@ public static class GameScene
         pools.BrickPool.prefabs.Add(Engine.MakePrefab(birds));
 
         GameObject spikeBrick = Brick("Brick_Spike", PoolableObject.Types.Brick_Spike);
-        GameObject spike = Obj("Spike", spikeBrick.transform);
-        Sprite(spike, 1f, 1f);
-        Add<HazardController>(spike);
-        GameObject weapon = Obj("SpikeWeapon", spike.transform);
-        Add<HazardWeaponCollision>(weapon);
-        Box(weapon, 0.9f, 1f, 0f, 0.5f);
+        Spike("Spike", spikeBrick.transform);
         Bird(spikeBrick.transform, 6f, 4f);
         pools.BrickPool.prefabs.Add(Engine.MakePrefab(spikeBrick));
 
@@ -635,6 +623,20 @@ public static class GameScene
         GameObject brick = Poolable(name, type);
         Sprite(Obj("Ground", brick.transform, 0f, -0.5f), 20f, 1f);
         return brick;
+    }
+
+    /// <summary>
+    /// A spike: a hazard whose weapon collider hurts the character.
+    /// </summary>
+    private static GameObject Spike(string name, Transform parent)
+    {
+        GameObject spike = Obj(name, parent);
+        Sprite(spike, 1f, 1f);
+        Add<HazardController>(spike);
+        GameObject weapon = Obj("SpikeWeapon", spike.transform);
+        Add<HazardWeaponCollision>(weapon);
+        Box(weapon, 0.9f, 1f, 0f, 0.5f);
+        return spike;
     }
 
     /// <summary>

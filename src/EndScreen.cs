@@ -108,12 +108,7 @@ public class EndScreen : MonoBehaviour
         level = objectiveDoneCount;
         this.objectiveCountTarget = objectiveCountTarget;
         objectivesDoneThisRun = objectives.FindAll(o => o.done).Count;
-        for (int i = 0; i < objectiveTexts.Length; i++)
-        {
-            objectiveTexts[i].enabled = i < objectives.Count;
-            if (i < objectives.Count)
-                objectiveTexts[i].text = objectives[i].done ? objectives[i].GetLabelDone() : objectives[i].GetLabel();
-        }
+        Objective.ShowLabels(objectiveTexts, objectives);
         levelText.text = "Lvl " + level;
         newCharacterText.enabled = false;
     }

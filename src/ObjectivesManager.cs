@@ -65,12 +65,7 @@ public class ObjectivesManager : MonoBehaviour
     /// </summary>
     public void ShowObjectives()
     {
-        for (int i = 0; i < objectiveTexts.Length; i++)
-        {
-            objectiveTexts[i].enabled = i < currentObjectives.Count;
-            if (i < currentObjectives.Count)
-                objectiveTexts[i].text = currentObjectives[i].GetLabel();
-        }
+        Objective.ShowLabels(objectiveTexts, currentObjectives);
         CancelInvoke("HideObjectives");
         Invoke("HideObjectives", showDuration);
     }

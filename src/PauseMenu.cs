@@ -49,12 +49,7 @@ public class PauseMenu : MonoBehaviour
             text += (i > 0 ? "\n" : string.Empty) + LanguageManager.Instance.GetTextValue(STAT_KEYS[i]) + ": " + counters[i];
         statsText.text = text;
 
-        for (int i = 0; i < objectiveTexts.Length; i++)
-        {
-            objectiveTexts[i].enabled = i < objectives.Count;
-            if (i < objectives.Count)
-                objectiveTexts[i].text = objectives[i].done ? objectives[i].GetLabelDone() : objectives[i].GetLabel();
-        }
+        Objective.ShowLabels(objectiveTexts, objectives);
     }
 
     public void SetSortingOrder(int order)
