@@ -12,13 +12,12 @@ public class ArcherArrowCustomPhysic : MonoBehaviour
     [HideInInspector]
     public float GravityMultiplier = 1f;
 
-    [SerializeField]
-    private float gravity = 9.81f;
+    public const float GRAVITY = 9.81f;
 
     void Update()
     {
         float deltaTime = Time.deltaTime * GamePlayVariables.Instance.CurrentBulletTimeCoef;
-        AppliedVerticalForce -= gravity * GravityMultiplier * deltaTime;
+        AppliedVerticalForce -= GRAVITY * GravityMultiplier * deltaTime;
         transform.Translate(new Vector3(AppliedHorizontalSpeed, AppliedVerticalForce, 0f) * deltaTime);
     }
 }

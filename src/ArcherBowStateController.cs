@@ -45,7 +45,7 @@ public class ArcherBowStateController : MonoBehaviour
         {
             // The guide marks where the arrow would be a moment after its release.
             Vector3 velocity = CalculateArrowVector();
-            float gravity = 9.81f * GamePlayVariables.Instance.projectileGravityMultiplier;
+            float gravity = ArcherArrowCustomPhysic.GRAVITY * GamePlayVariables.Instance.projectileGravityMultiplier;
             guide.transform.position = LaunchPosition() + velocity * guidePreviewTime + Vector3.down * (0.5f * gravity * guidePreviewTime * guidePreviewTime);
         }
     }
