@@ -125,14 +125,18 @@ public class EndScreen : MonoBehaviour
         animator.ResetTrigger("Show");
     }
 
+    /// <summary>
+    /// The full count is saved at once, so that leaving the end screen early keeps it; the text counts it up.
+    /// </summary>
     private IEnumerator CountObjectivesUp()
     {
+        if (objectivesDoneThisRun > 0)
+            OnObjectiveCountUpEvent.Invoke(level + objectivesDoneThisRun);
         for (int i = 0; i < objectivesDoneThisRun; i++)
         {
             yield return new WaitForSeconds(countUpDelay);
             level++;
             levelText.text = "Lvl " + level;
-            OnObjectiveCountUpEvent.Invoke(level);
             // Reaching the objective count of the next locked character unlocks it at the next menu.
             if (level == objectiveCountTarget)
             {

@@ -1040,6 +1040,15 @@ public class GameManager : MonoBehaviour
         worldStateController.StopMoving();
         // Clearing the target stops the camera following, so the characters walk off-screen.
         cameraFollowPlayer.CameraTargetToFollow = null;
+
+        // Then the run ends as a game over without a revive offer.
+        GamePlayVariables.Instance.IsGameStarted = false;
+        powerUpsModel.ResetAll();
+        powerUpPanel.HideAllPowerUp();
+        scoringViewManager.animator.SetTrigger("Reset");
+        pauseHandler.SetInteract(false);
+        pauseHandler.gameObject.SetActive(false);
+        Invoke("FinishGameOver", 2f);
     }
 
     private void OnScoringActionOccured(ScoringModel.ActionScoringData actionScoringData)

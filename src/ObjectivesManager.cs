@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The objectives, done in order a few at a time, and the player's level (objectives counted on the end screen).
-/// Both the level and each done flag are kept in PlayerPrefs.
+/// Both the level and each done flag are kept in PlayerPrefs; a done flag is kept only with the level that counts it.
 /// </summary>
 public class ObjectivesManager : MonoBehaviour
 {
@@ -35,7 +35,13 @@ public class ObjectivesManager : MonoBehaviour
     public int objectiveDoneCount
     {
         get { return PlayerPrefs.GetInt(OBJECTIVE_DONE_COUNT_KEY); }
-        set { PlayerPrefs.SetInt(OBJECTIVE_DONE_COUNT_KEY, value); }
+        set
+        {
+            PlayerPrefs.SetInt(OBJECTIVE_DONE_COUNT_KEY, value);
+            for (int i = 0; i < objectives.Count; i++)
+                if (objectives[i].done)
+                    PlayerPrefs.SetInt(OBJECTIVE_DONE_KEY_PREFIX + i, 1);
+        }
     }
 
     public void Init()
@@ -84,7 +90,6 @@ public class ObjectivesManager : MonoBehaviour
             if (!objective.done && counters[objective.counterIndex] >= objective.target)
             {
                 objective.done = true;
-                PlayerPrefs.SetInt(OBJECTIVE_DONE_KEY_PREFIX + objectives.IndexOf(objective), 1);
                 OnObjDoneInGameEvent.Invoke(objective);
             }
         }

@@ -19,6 +19,8 @@ public class ShopCard : MonoBehaviour
     private Image iconImage;
 
     private MenuShop.ShopArticleType type;
+    private string titleKey;
+    private string descriptionKey;
     private Sprite icon;
     private bool available;
     private int currentPrice;
@@ -26,19 +28,24 @@ public class ShopCard : MonoBehaviour
     public void SetValue(MenuShop.ShopArticleType type, string titleKey, string descriptionKey, Sprite icon, bool available)
     {
         this.type = type;
+        this.titleKey = titleKey;
+        this.descriptionKey = descriptionKey;
         this.icon = icon;
         this.available = available;
         // Named after its article so that a card can be found (and clicked) by name.
         gameObject.name = type.ToString();
-        titleText.text = LanguageManager.Instance.GetTextValue(titleKey);
-        descriptionText.text = LanguageManager.Instance.GetTextValue(descriptionKey);
         iconImage.sprite = icon;
         button.onClick.AddListener(OnClick);
         UpdateValue();
     }
 
+    /// <summary>
+    /// Texts and price are looked up each time the shop opens, so that they follow the language.
+    /// </summary>
     public void UpdateValue()
     {
+        titleText.text = LanguageManager.Instance.GetTextValue(titleKey);
+        descriptionText.text = LanguageManager.Instance.GetTextValue(descriptionKey);
         GamePlayVariables variables = GamePlayVariables.Instance;
         bool offered = true;
         switch (type)

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Lays bricks of the world one after the other ahead of the player, moves them with the world and gives them back
 /// to their pool once passed. The world spawner cycles through its brick types, the harder ones coming in as the phase
-/// (the performance level) rises, and ends its sequence with the level-end brick.
+/// (the performance level) rises, and ends its sequence with the level-end brick once every type has come.
 /// </summary>
 public class WorldBrickSpawner : MonoBehaviour
 {
@@ -73,13 +73,14 @@ public class WorldBrickSpawner : MonoBehaviour
 
     public virtual void SelectAndSpawnBrick()
     {
-        if (!CanSpawn || _spawnCount > startBrickCount + bricksBeforeLevelEnd)
+        if (!CanSpawn || SpawnedBricks.Contains(levelEndBrickType))
             return;
 
         PoolableObject.Types type;
         if (_spawnCount < startBrickCount)
             type = startBrickType;
-        else if (_spawnCount < startBrickCount + bricksBeforeLevelEnd)
+        // The level end waits until every brick type has come at least once.
+        else if (_spawnCount < startBrickCount + bricksBeforeLevelEnd || !brickTypes.TrueForAll(SpawnedBricks.Contains))
             type = brickTypes[(_spawnCount - startBrickCount) % Mathf.Min(brickTypes.Count, brickTypesAvailableAtStart + _phase)];
         else
             type = levelEndBrickType;

@@ -96,6 +96,25 @@ public class GameOverTests
     }
 
     [Fact]
+    public void AnObjectiveIsKeptDoneOnlyWithTheLevelThatCountsIt()
+    {
+        using (Play play = new Play())
+        {
+            // A run left by Back keeps none: the distance objective, done at 20 m, is offered again.
+            play.StartRun().Until(() => play.Get<ScoringModel>().distanceRunCounter > 20, 30f).Do("key Escape", "click BackButton", "wait 0.1");
+            Assert.DoesNotContain("OBJECTIVE_DONE_1=1", play.Prefs);
+            play.StartRun();
+            Assert.Equal("Travel 20 m in a run", play.Text("Objective2"));
+
+            // Restart at once on the end screen keeps the objective with the level.
+            DieOnTheSpike(play).Do("click NoThanksButton", "wait 1.1", "click RestartButton", "wait 0.1");
+            Assert.Contains("OBJECTIVE_DONE_COUNT=1", play.Prefs);
+            Assert.Contains("OBJECTIVE_DONE_1=1", play.Prefs);
+            Assert.Contains("LvlText: Lvl 1", play.Screen());
+        }
+    }
+
+    [Fact]
     public void ASkippedAdvertOrTheEndOfTheCountdownFinishesTheGameOver()
     {
         using (Play play = new Play())
@@ -153,9 +172,11 @@ public class GameOverTests
             endScreen.GetObjectiveInfos(objectives, 3, 5);
             Assert.Equal("Done: Kill 1 birds in a run", play.Text("EndObjective1"));
             Assert.Equal("Make 1 jump shots in a run", play.Text("EndObjective2"));
+            // The full count is saved at once; the text counts it up.
             endScreen.StartEndScreenAnimation();
+            Assert.Equal(new[] { 5 }, levels);
+            Assert.Equal("Lvl 3", play.Text("EndLvlText"));
             play.Do("wait 1.1");
-            Assert.Equal(new[] { 4, 5 }, levels);
             Assert.Equal("Lvl 5", play.Text("EndLvlText"));
             Assert.Equal("New character unlocked!", play.Text("NewCharacterText"));
         }

@@ -146,6 +146,8 @@ public class MenuTests
         {
             play.Do("wait 0.1");
             Assert.Contains("TouchToStartText: Touchez pour commencer", play.Screen());
+            play.Do("wait 4.5", "click ShopButton", "wait 0.5");
+            Assert.Contains("Title: Flèches TNT", play.Screen());
         }
     }
 }

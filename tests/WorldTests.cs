@@ -87,19 +87,41 @@ public class WorldTests
     }
 
     [Fact]
-    public void AtTheLevelEndTheWorldAndCameraStopAndTheCharacterWalksOn()
+    public void AfterEveryBrickTypeTheLevelEndStopsTheWorldTheCharacterWalksOnAndTheRunIsBanked()
     {
-        using (Play play = new Play())
+        using (Play play = new Play("TUTORIAL_ALREADY_SEEN_PREF=1\nTOTAL_COINS=5\n"))
         {
             play.StartRun();
             GamePlayVariables.Instance.invincible = true;
+            var collected = new System.Collections.Generic.List<PoolableObject.Types>();
+            play.Get<PowerUpsModel>().ActivatePowerUpEffectRequestedEvent.AddListener(collected.Add);
+            EnemyOnDamage bird = null;
+            play.Until(() => (bird = Object.FindObjectsOfType<EnemyOnDamage>().FirstOrDefault(b => b.transform.position.x < 9f)) != null);
+            play.ShootAt(bird.gameObject).Until(() => bird.IsDead, 2f);
             play.Until(() => !GamePlayVariables.Instance.WorldIsMoving, 80f);
             Assert.NotNull(GameObject.Find("LevelEndFlag"));
+            Assert.Contains(PoolableObject.Types.PowerUp_Guide, collected);
+            Assert.DoesNotContain("[PauseButton]", play.Screen());
             Vector3 camera = Camera.main.transform.position;
             float x = play.Leader.transform.position.x;
             play.Do("wait 1");
             Assert.True(play.Leader.transform.position.x > x + 2f);
             Assert.Equal(camera.x, Camera.main.transform.position.x);
+
+            // Then the run ends as a game over with no revive offer.
+            play.Do("wait 2.1");
+            ScoringModel scoring = play.Get<ScoringModel>();
+            int score = scoring.currentScore;
+            Assert.Contains("EndScoreText: " + score, play.Screen());
+            Assert.Null(play.Text("ReviveCountdown"));
+            Assert.DoesNotContain("[audio] SFX_playerDeath", play.Log);
+            Assert.Contains("BEST_SCORE=" + score, play.Prefs);
+            Assert.Contains("TOTAL_COINS=" + (5 + scoring.currentCoin), play.Prefs);
+            Assert.True(scoring.currentCoin > 0);
+            Assert.Contains("OBJECTIVE_DONE_COUNT=2", play.Prefs);
+            play.Do("wait 1", "click RestartButton", "wait 0.1");
+            Assert.Equal(score, scoring.currentScore);
+            Assert.Contains("[StartButton]", play.Screen());
         }
     }
 
