@@ -16,7 +16,7 @@ namespace Lean
     {
         public static LeanTouch Instance;
         public static Action<LeanFinger> OnFingerDown, OnFingerDrag, OnFingerUp;
-        public static List<LeanFinger> Fingers = new List<LeanFinger>();
+        private static List<LeanFinger> Fingers = new List<LeanFinger>();
 
         private enum Kind { Down, Move, Up }
         private static readonly Queue<(Kind kind, int index, Vector2 pos)> queue = new Queue<(Kind, int, Vector2)>();

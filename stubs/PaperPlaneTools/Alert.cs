@@ -36,7 +36,7 @@ namespace PaperPlaneTools
         }
 
         // Stand-in: the dialog being shown (null when none).
-        public static Alert Current { get; private set; }
+        private static Alert Current { get; set; }
 
         // Stand-in, called by the host's `alert positive|negative`.
         public static void Answer(bool positive)

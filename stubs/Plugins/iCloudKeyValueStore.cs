@@ -8,12 +8,6 @@ public static class iCloudKeyValueStore
 
     public static void SetInt(string key, int value) { values[key] = value; }
 
-    public static int GetInt(string key, int defaultValue = 0)
-    {
-        int value;
-        return values.TryGetValue(key, out value) ? value : defaultValue;
-    }
-
     public static void Clear() { values.Clear(); }
 
     public static void Synchronize()

@@ -25,7 +25,7 @@ namespace SmartLocalization
         private Dictionary<string, string> texts = new Dictionary<string, string>();
 
         // Stand-in: the code of the language whose data is loaded (null until one is).
-        public string LoadedLanguage { get; private set; }
+        private string LoadedLanguage { get; set; }
 
         public void ChangeLanguage(string languageCode)
         {

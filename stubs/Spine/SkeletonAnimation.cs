@@ -1,30 +1,15 @@
-// Stand-in for the Spine runtime (spine-unity 3.x): records the animation set per track; draws and prints nothing.
-using System.Collections.Generic;
+// Stand-in for the Spine runtime (spine-unity 3.x): SetAnimation is accepted; draws, keeps and prints nothing.
 using UnityEngine;
 
 namespace Spine
 {
-    public class TrackEntry
-    {
-        public string AnimationName;
-        public bool Loop;
-    }
+    public class TrackEntry { }
 
     public class AnimationState
     {
-        private readonly Dictionary<int, TrackEntry> tracks = new Dictionary<int, TrackEntry>();
-
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            var entry = new TrackEntry { AnimationName = animationName, Loop = loop };
-            tracks[trackIndex] = entry;
-            return entry;
-        }
-
-        public TrackEntry GetCurrent(int trackIndex)
-        {
-            TrackEntry entry;
-            return tracks.TryGetValue(trackIndex, out entry) ? entry : null;
+            return new TrackEntry();
         }
     }
 }

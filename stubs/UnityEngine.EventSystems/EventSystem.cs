@@ -12,7 +12,6 @@ public class EventSystem
     static EventSystem instance;
     public static EventSystem current => instance ?? (instance = new EventSystem());
     internal GameObject selected;
-    public GameObject currentSelectedGameObject => selected;
     // A newly selected object gets OnSelect on its active, enabled ISelectHandler components.
     public void SetSelectedGameObject(GameObject selected)
     {

@@ -37,7 +37,6 @@ namespace UnityEngine.Purchasing
     {
         internal Product(ProductDefinition definition) { this.definition = definition; }
         public ProductDefinition definition { get; }
-        public bool hasReceipt { get; internal set; }
     }
 
     public class ProductCollection
@@ -101,7 +100,6 @@ namespace UnityEngine.Purchasing
                     return;
                 }
                 Debug.Log("[store] purchase of " + productId + " approved");
-                product.hasReceipt = true;
                 listener.ProcessPurchase(new PurchaseEventArgs(product));
             }
         }

@@ -42,7 +42,7 @@ public class AnimationCurve
 public class AnimationEvent
 {
     public string functionName = "", stringParameter = "";
-    public float time, floatParameter;
+    public float time;
     public int intParameter;
 }
 
@@ -65,7 +65,6 @@ public class Animator : Behaviour
     class Play { public AnimationClip clip; public float time, done = -1f; public bool fresh = true; }
     Dictionary<string, bool> bools = new();
     Dictionary<string, int> ints = new();
-    Dictionary<string, float> floats = new();
     Dictionary<string, AnimationClip> clips = new();
     List<Play> playing = new();
 
@@ -73,7 +72,7 @@ public class Animator : Behaviour
     internal void Copied()
     {
         bools = new Dictionary<string, bool>(bools); ints = new Dictionary<string, int>(ints);
-        floats = new Dictionary<string, float>(floats); clips = new Dictionary<string, AnimationClip>(clips);
+        clips = new Dictionary<string, AnimationClip>(clips);
         playing = new List<Play>();
     }
 
@@ -86,11 +85,7 @@ public class Animator : Behaviour
         bools[name] = value;
         if (!Begin(name + "=" + (value ? "true" : "false")) && value) Begin(name);
     }
-    public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
     public void SetInteger(string name, int value) { ints[name] = value; Begin(name + "=" + value.ToString(CultureInfo.InvariantCulture)); }
-    public int GetInteger(string name) => ints.TryGetValue(name, out var v) ? v : 0;
-    public void SetFloat(string name, float value) => floats[name] = value;
-    public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
 
     // (Re)starts the clip of that key at time 0.
     bool Begin(string key)
@@ -131,7 +126,7 @@ public class Animator : Behaviour
         foreach (var mb in go.comps.OfType<MonoBehaviour>().ToArray())
         {
             var p = Engine.ParameterType(mb, e.functionName);
-            object arg = p == typeof(int) ? e.intParameter : p == typeof(float) ? e.floatParameter
+            object arg = p == typeof(int) ? e.intParameter
                 : p == typeof(string) ? e.stringParameter : p == typeof(AnimationEvent) ? (object)e : null;
             if (!mb.destroyed) Engine.Send(mb, e.functionName, arg);
         }

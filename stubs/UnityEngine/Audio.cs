@@ -20,13 +20,10 @@ public class AudioSource : Behaviour
 
     // Playing until clip.length unscaled seconds have passed (forever while loop).
     public bool isPlaying => playing && clip != null && (loop || Elapsed < clip.length);
-    public float time { get => isPlaying ? Elapsed % Mathf.Max(clip.length, 1e-6f) : 0f; set => startedAt = Engine.unscaledTime - value; }
     public void Play()
     {
         Debug.Log("[audio] " + (clip != null ? clip.name : gameObject.name));
         playing = clip != null;
         startedAt = Engine.unscaledTime;
     }
-    public void Stop() => playing = false;
-    public void Pause() => playing = false;
 }

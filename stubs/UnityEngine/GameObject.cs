@@ -75,12 +75,6 @@ public sealed class GameObject : Object
         return default(T);
     }
 
-    // Calls the method (0 or 1 parameter) on every MonoBehaviour of this object that has it.
-    public void SendMessage(string methodName, object value = null)
-    {
-        foreach (var mb in comps.OfType<MonoBehaviour>().ToArray()) if (!mb.destroyed) Engine.Send(mb, methodName, value);
-    }
-
     public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
     public static GameObject FindGameObjectWithTag(string tag) => Engine.objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
 }

@@ -32,7 +32,6 @@ public class Object
         if (go != null) go.transform.root.gameObject.dontDestroy = true;
     }
     public static T Instantiate<T>(T original) where T : Object => Engine.Instantiate(original, null);
-    public static T Instantiate<T>(T original, Transform parent) where T : Object => Engine.Instantiate(original, parent);
     public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindAll(typeof(T)).Cast<T>().ToArray();
     public static T FindObjectOfType<T>() where T : Object => Engine.FindAll(typeof(T)).Cast<T>().FirstOrDefault();
     // The array's runtime type is type[], so `FindObjectsOfType(typeof(X)) as X[]` works.
@@ -55,12 +54,9 @@ public class Component : Object
     public string tag { get => go.tag; set => go.tag = value; }
     public bool CompareTag(string tag) => go.CompareTag(tag);
     public T GetComponent<T>() => go.GetComponent<T>();
-    public Component GetComponent(Type type) => go.GetComponent(type);
-    public T[] GetComponents<T>() => go.GetComponents<T>();
     public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
     public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-    public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
 }
 
 public class Behaviour : Component

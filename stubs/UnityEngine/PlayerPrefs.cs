@@ -34,13 +34,8 @@ public static class PlayerPrefs
     static void Set(string key, string value) { Prefs[key] = value; Save(); }
 
     public static int GetInt(string key, int defaultValue = 0) => Prefs.TryGetValue(key, out var s) && int.TryParse(s, NumberStyles.Integer, Inv, out var v) ? v : defaultValue;
-    public static float GetFloat(string key, float defaultValue = 0f) => Prefs.TryGetValue(key, out var s) && float.TryParse(s, NumberStyles.Float, Inv, out var v) ? v : defaultValue;
-    public static string GetString(string key, string defaultValue = "") => Prefs.TryGetValue(key, out var s) ? s : defaultValue;
     public static void SetInt(string key, int value) => Set(key, value.ToString(Inv));
-    public static void SetFloat(string key, float value) => Set(key, value.ToString(Inv));
-    public static void SetString(string key, string value) => Set(key, value ?? "");
     public static bool HasKey(string key) => Prefs.ContainsKey(key);
-    public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
     public static void DeleteAll() { Prefs.Clear(); Save(); }
     public static void Save() => File.WriteAllLines(filePath, Prefs.Select(p => p.Key + "=" + p.Value));
 }

@@ -12,8 +12,6 @@ public static class Time
     public static float deltaTime => Engine.timeScale / 60f;
     public static float unscaledDeltaTime => 1f / 60f;
     public static float time => (float)Engine.time;
-    public static float unscaledTime => (float)Engine.unscaledTime;
-    public static int frameCount => Engine.frameCount;
     public static float timeScale { get => Engine.timeScale; set => Engine.timeScale = Math.Max(0f, value); }
 }
 
@@ -29,7 +27,6 @@ public static class Input
 {
     static HashSet<KeyCode> down = new(), up = new();
     public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-    public static bool GetKey(KeyCode key) => down.Contains(key);
     public static bool GetKeyUp(KeyCode key) => up.Contains(key);
     // (SI) down during the next frame, up during the frame after it.
     public static void Press(KeyCode key) => down.Add(key);
@@ -62,7 +59,6 @@ public static class Application
     public static event LogCallback logMessageReceived;
     public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English; // settable (SI)
     public static int targetFrameRate { get; set; } = -1;
-    public static bool isPlaying => true;
     public static void Quit() => Engine.QuitRequested = true;
     internal static void Raise(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
 }

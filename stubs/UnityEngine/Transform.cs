@@ -33,7 +33,6 @@ public class Transform : Component, IEnumerable
 
     public int childCount => children.Count;
     public Transform GetChild(int index) => children[index];
-    public int GetSiblingIndex() => _parent != null ? _parent.children.IndexOf(this) : Engine.objects.Where(g => g.transform._parent == null).ToList().IndexOf(go);
     public void SetSiblingIndex(int index)
     {
         if (_parent == null) return; // root order is creation order
