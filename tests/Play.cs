@@ -98,7 +98,7 @@ public sealed class Play : IDisposable
         Engine.Frame();
         float targetSpeed = (target.transform.position.x - start.x) * 60f / Mathf.Max(variables.CurrentBulletTimeCoef, 0.01f);
         Vector3 launch = Leader.transform.position + new Vector3(0.5f, 0.7f, 0f);
-        float gravity = 9.81f * variables.projectileGravityMultiplier;
+        float gravity = ArcherArrowCustomPhysic.GRAVITY * variables.projectileGravityMultiplier;
         float flightTime = 0f, angle = 0f;
         for (int i = 0; i < 5; i++)
         {
