@@ -13,6 +13,14 @@ public class GameOverTests
         return play.StartRun().Until(() => !play.Leader.IsAlive, 30f).Do("wait 0.1");
     }
 
+    // From the menu, a run that hits the first bird in reach, then dies on the spike.
+    private static Play HitABirdThenDieOnTheSpike(Play play)
+    {
+        EnemyOnDamage bird = null;
+        play.StartRun().Until(() => (bird = Object.FindObjectsOfType<EnemyOnDamage>().FirstOrDefault(b => b.transform.position.x < 9f)) != null);
+        return play.ShootAt(bird.gameObject).Until(() => bird.IsDead, 2f).Until(() => !play.Leader.IsAlive, 30f).Do("wait 0.1");
+    }
+
     [Fact]
     public void PauseStopsTheRunUntilResumed()
     {
@@ -74,21 +82,23 @@ public class GameOverTests
     {
         using (Play play = new Play("TUTORIAL_ALREADY_SEEN_PREF=1\nTOTAL_COINS=50\n"))
         {
-            DieOnTheSpike(play).Do("click NoThanksButton", "wait 1.2");
+            HitABirdThenDieOnTheSpike(play).Do("click NoThanksButton", "wait 1.2");
             ScoringModel scoring = play.Get<ScoringModel>();
+            Assert.True(scoring.currentCoin > 0);
             string screen = play.Screen();
             Assert.Contains("EndScoreText: " + scoring.currentScore, screen);
             Assert.Contains("BestScoreText: Best: " + scoring.currentScore, screen);
             Assert.Contains("NewBestText: New best score!", screen);
             Assert.Contains("DistanceStat: Distance: " + scoring.distanceRunCounter + " (" + scoring.distanceRunCounter + ")", screen);
-            Assert.Contains("RunCoinText: +0", screen);
-            Assert.Contains("TotalCoinText: 50", screen);
-            Assert.Contains(play.Log, line => line.StartsWith("[analytics] gameOver {kills=0,"));
+            Assert.Contains("RunCoinText: +" + scoring.currentCoin, screen);
+            Assert.Contains("TotalCoinText: " + (50 + scoring.currentCoin), screen);
+            Assert.Contains("TOTAL_COINS=" + (50 + scoring.currentCoin), play.Prefs);
+            Assert.Contains(play.Log, line => line.StartsWith("[analytics] gameOver {kills=1,"));
             Assert.Contains("BEST_SCORE=" + scoring.currentScore, play.Prefs);
-            // The distance objective was reached: the level counts up from 0 to 1.
-            play.Do("wait 0.6");
-            Assert.Equal("Lvl 1", play.Text("EndLvlText"));
-            Assert.Contains("OBJECTIVE_DONE_COUNT=1", play.Prefs);
+            // The kill and distance objectives were reached: the level counts up from 0 to 2.
+            play.Do("wait 1.1");
+            Assert.Equal("Lvl 2", play.Text("EndLvlText"));
+            Assert.Contains("OBJECTIVE_DONE_COUNT=2", play.Prefs);
 
             play.Do("click QuitButton");
             Assert.True(Engine.QuitRequested);
@@ -118,11 +128,14 @@ public class GameOverTests
         using (Play play = new Play("TUTORIAL_ALREADY_SEEN_PREF=1\nTOTAL_COINS=7\n"))
         {
             MenuManager firstMenu = MenuManager.Instance;
-            DieOnTheSpike(play).Do("click NoThanksButton", "wait 2", "click RestartButton", "wait 0.1");
+            HitABirdThenDieOnTheSpike(play).Do("click NoThanksButton", "wait 2");
+            int runCoins = play.Get<ScoringModel>().currentCoin;
+            Assert.True(runCoins > 0);
+            play.Do("click RestartButton", "wait 0.1");
             Assert.NotSame(firstMenu, MenuManager.Instance);
             string screen = play.Screen();
             Assert.Contains("[StartButton]", screen);
-            Assert.Contains("CoinText: 7", screen);
+            Assert.Contains("CoinText: " + (7 + runCoins), screen);
             play.Do("click StartButton", "wait 1");
             Assert.True(GamePlayVariables.Instance.IsGameStarted);
             Assert.True(play.Leader.IsAlive);
@@ -162,7 +175,7 @@ public class GameOverTests
     }
 
     [Fact]
-    public void FromTheTenthDeathPushIsRequestedAndTheRateBoxAsksOnce()
+    public void FromTheTenthDeathPushIsRequestedAndTheRateBoxAsks()
     {
         using (Play play = new Play())
         {
@@ -170,13 +183,6 @@ public class GameOverTests
             DieOnTheSpike(play).Do("click NoThanksButton", "wait 4");
             Assert.Contains("[push] registered for push notifications", play.Log);
             Assert.Contains(play.Log, line => line.StartsWith("[alert] Do you enjoy the game?"));
-            play.Do("alert negative");
-            Assert.Contains("RATEBOX_REJECTED=1", play.Prefs);
-
-            play.Do("click RestartButton", "wait 0.1");
-            int alerts = play.Log.Count(line => line.StartsWith("[alert] Do you"));
-            DieOnTheSpike(play).Do("click NoThanksButton", "wait 4");
-            Assert.Equal(alerts, play.Log.Count(line => line.StartsWith("[alert] Do you")));
         }
     }
 

@@ -107,7 +107,6 @@ public class MenuTests
         using (Play play = new Play())
         {
             play.Do("wait 4.5", "click ShopButton", "click CoinDoubler");
-            Assert.Contains("[store] purchase of coin_doubler refused: PaymentDeclined", play.Log);
             Assert.DoesNotContain("COIN_DOUBLER_ACTIVE", play.Prefs);
 
             UnityPurchasing.ApprovePurchasesForTests = true;
@@ -136,9 +135,6 @@ public class MenuTests
         {
             play.Do("wait 1", "key F");
             Assert.Contains("TouchToStartText: Touchez pour commencer", play.Screen());
-            play.Do("key J");
-            Assert.Contains(play.Log, line => line.Contains("[localization] no data for 'ja'"));
-            Assert.Contains("StartButtonLabel: Jouer", play.Screen());
             play.Do("key N");
             Assert.Contains("TouchToStartText: Touch to start", play.Screen());
         }

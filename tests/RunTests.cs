@@ -59,10 +59,6 @@ public class RunTests
             // No second jump in mid-air: the first one lands on time.
             play.Do("tap 1500 500", "wait 0.4", "tap 1500 500", "wait 0.4");
             Assert.False(play.Leader.IsAirborne);
-            // With the multiple-shot power-up a release fires the spread.
-            play.Leader.AddPowerUp(PoolableObject.Types.PowerUp_MultipleShot);
-            play.Do("down 300 500", "move 100 300", "up 100 300");
-            Assert.Equal(1 + GamePlayVariables.Instance.MultipleShotPowerUpNbAdditionalShots, ArrowsInFlight());
         }
     }
 

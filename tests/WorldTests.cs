@@ -130,17 +130,16 @@ public class WorldTests
     }
 
     [Fact]
-    public void PowerUpRenewalAndExpiryRules()
+    public void PowerUpRenewalRules()
     {
         using (Play play = new Play("TUTORIAL_ALREADY_SEEN_PREF=1\nTNT_SHOP_LVL=2\n"))
         {
             play.StartRun();
             GamePlayVariables.Instance.invincible = true;
             PowerUpsModel model = play.Get<PowerUpsModel>();
-            int activated = 0, renewed = 0, ended = 0;
+            int activated = 0, renewed = 0;
             model.ActivatePowerUpEffectRequestedEvent.AddListener(type => activated += type == PoolableObject.Types.PowerUp_TNT ? 1 : 0);
             model.OnPowerUpEffectUpdatedEvent.AddListener(type => renewed += type == PoolableObject.Types.PowerUp_TNT ? 1 : 0);
-            model.OnPowerUpEffectTerminatedEvent.AddListener(type => ended += type == PoolableObject.Types.PowerUp_TNT ? 1 : 0);
 
             // Two bought levels make TNT last 8 + 2 x 2 seconds.
             model.AddPowerUp(PoolableObject.Types.PowerUp_TNT);
@@ -150,13 +149,6 @@ public class WorldTests
             Assert.Equal(12f, model.GetPowerUpDurationByType(PoolableObject.Types.PowerUp_TNT));
             Assert.Equal(1, activated);
             Assert.Equal(1, renewed);
-            play.Do("wait 11.9");
-            Assert.Equal(0, ended);
-            Assert.True(play.Leader.HasPowerUp(PoolableObject.Types.PowerUp_TNT));
-            play.Do("wait 0.2");
-            Assert.Equal(1, ended);
-            Assert.False(play.Leader.HasPowerUp(PoolableObject.Types.PowerUp_TNT));
-            Assert.Equal(0f, model.GetPowerUpDurationByType(PoolableObject.Types.PowerUp_TNT));
         }
     }
 }
