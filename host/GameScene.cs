@@ -464,16 +464,33 @@ public static class GameScene
         for (int phase = 1; phase <= 9; phase++)
             UIText("Tuto" + phase, panel.transform, "Tuto" + phase).gameObject.SetActive(false);
         UIText("TutoHit", panel.transform, "TutoHit").gameObject.SetActive(false);
+        var phaseClips = new AnimationClip[10];
         for (int phase = 1; phase <= 9; phase++)
         {
-            AnimationClip clip = Clip(Key("TutoHit", 0f, false));
+            AnimationClip clip = phaseClips[phase] = Clip(Key("TutoHit", 0f, false));
             for (int other = 1; other <= 9; other++)
                 clip.SetCurve("Tuto" + other, typeof(GameObject), "m_IsActive", AnimationCurve.Linear(0f, other == phase ? 1f : 0f, 0f, other == phase ? 1f : 0f));
             tutorialAnimator.AddClip("phase=" + phase, clip);
         }
+        // The shoot and jump instructions show their hint loop and modal panel; the next phase, a skip and the end
+        // of the tutorial hide them.
+        phaseClips[3].AddEvent(Event("ShowShootLoop", 0f));
+        phaseClips[3].AddEvent(Event("SetLeftModal", 0f, 1));
+        phaseClips[4].AddEvent(Event("HideShootLoop", 0f));
+        phaseClips[4].AddEvent(Event("SetLeftModal", 0f, 0));
+        phaseClips[6].AddEvent(Event("ShowJumpLoop", 0f));
+        phaseClips[6].AddEvent(Event("SetRightModal", 0f, 1));
+        phaseClips[7].AddEvent(Event("HideJumpLoop", 0f));
+        phaseClips[7].AddEvent(Event("SetRightModal", 0f, 0));
+        AnimationClip skipClip = Clip(Key("", 0f, false));
+        foreach (AnimationClip clip in new[] { phaseClips[9], skipClip })
+        {
+            clip.AddEvent(Event("HideAllLoop", 0f));
+            clip.AddEvent(Event("SetBothModal", 0f, 0));
+        }
         tutorialAnimator.AddClip("Hit", Clip(Key("TutoHit", 0f, true)));
         tutorialAnimator.AddClip("Next", Clip(Key("TutoHit", 0f, false)));
-        tutorialAnimator.AddClip("Skip", Clip(Key("", 0f, false)));
+        tutorialAnimator.AddClip("Skip", skipClip);
         Set(tutorial, "_tutorialAnimator", tutorialAnimator);
 
         Set(tutorial, "_arrowIconsAnimator", Add<Animator>(Obj("ArrowIcons", t, 0f, 0f, 0f, true)));
@@ -484,7 +501,9 @@ public static class GameScene
         Animator rightLoop = Add<Animator>(Obj("RightLoop", t, 0f, 0f, 0f, true));
         Set(tutorial, "_leftLoopAnimator", leftLoop);
         Set(tutorial, "_rightLoopAnimator", rightLoop);
-        Button next = UIButton("NextButton", t, "Next");
+        // Next waits for each phase's delay (and goes with the panel on a skip).
+        Button next = UIButton("NextButton", panel.transform, "Next");
+        next.enabled = false;
         Button skip = UIButton("SkipButton", t, "Skip");
         Add<Animator>(skip.gameObject);
         Set(tutorial, "_nextButton", next);
@@ -492,8 +511,24 @@ public static class GameScene
 
         GameObject modal = Obj("Modal", t, 0f, 0f, 0f, true);
         modal.tag = "Modal";
-        Add<Animator>(Obj("LeftModal", modal.transform, 0f, 0f, 0f, true));
-        Add<Animator>(Obj("RightModal", modal.transform, 0f, 0f, 0f, true));
+        Animator leftModal = Add<Animator>(Obj("LeftModal", modal.transform, 0f, 0f, 0f, true));
+        Animator rightModal = Add<Animator>(Obj("RightModal", modal.transform, 0f, 0f, 0f, true));
+        // The hint loops and the modal panels show a sprite while visible (the right panel once the modal is centred
+        // on the camera).
+        var hints = new Dictionary<Animator, GameObject>
+        {
+            { leftLoop, Obj("ShootLoop", leftLoop.transform, -1f, 2f) },
+            { rightLoop, Obj("JumpLoop", rightLoop.transform, 10f, 2f) },
+            { leftModal, Obj("LeftModalPanel", leftModal.transform, 0f, 3f) },
+            { rightModal, Obj("RightModalPanel", rightModal.transform, 4.5f, 3f) }
+        };
+        foreach (KeyValuePair<Animator, GameObject> hint in hints)
+        {
+            Sprite(hint.Value, 2f, 2f);
+            hint.Value.SetActive(false);
+            hint.Key.AddClip("visible=true", Clip(Key(hint.Value.name, 0f, true)));
+            hint.Key.AddClip("visible=false", Clip(Key(hint.Value.name, 0f, false)));
+        }
         TutorialMobileAnimationEvent modalEvents = Add<TutorialMobileAnimationEvent>(panel);
         Set(modalEvents, "_fullButton", next);
         Set(modalEvents, "_shootLoopAnimator", leftLoop);
@@ -752,9 +787,9 @@ public static class GameScene
         return clip;
     }
 
-    private static AnimationEvent Event(string functionName, float time)
+    private static AnimationEvent Event(string functionName, float time, int intParameter = 0)
     {
-        return new AnimationEvent { functionName = functionName, time = time };
+        return new AnimationEvent { functionName = functionName, time = time, intParameter = intParameter };
     }
 
     /// <summary>

@@ -16,6 +16,7 @@ public class TutorialTests
             play.StartRun().Do("wait 2");
             Assert.Contains("Tuto1: Welcome", play.Screen());
             play.Do("click SkipButton", "wait 1");
+            Assert.False(Program.Click("NextButton"));
             Assert.Contains("TUTORIAL_ALREADY_SEEN_PREF=1", play.Prefs);
             Assert.True(GamePlayVariables.Instance.WorldIsMoving);
             Assert.Contains("ScoreText: ", play.Screen());
@@ -40,15 +41,28 @@ public class TutorialTests
             TutorialManager tutorial = play.Get<TutorialManager>();
             play.StartRun();
             Button next = GameObject.Find("NextButton").GetComponent<Button>();
+            Assert.False(next.enabled);
             play.Until(() => next.enabled).Do("click NextButton").Until(() => next.enabled).Do("click NextButton");
             Assert.Equal(3, tutorial.currentTutorialPhase);
+            // The shoot instruction shows its hint loop and the left modal until phase 4.
+            string screen = play.Do("wait 0.1").Screen();
+            Assert.Contains("ShootLoop @", screen);
+            Assert.Contains("LeftModalPanel @", screen);
+            Assert.DoesNotContain("JumpLoop", screen);
             for (int arrow = 0; arrow < 3; arrow++)
                 play.Do("down 300 500", "move 100 300", "up 100 300", "wait 0.4");
             play.Until(() => tutorial.currentTutorialPhase == 4, 2f);
+            screen = play.Do("wait 0.1").Screen();
+            Assert.DoesNotContain("ShootLoop", screen);
+            Assert.DoesNotContain("ModalPanel", screen);
             EnemyOnDamage bird = play.Get<EnemyOnDamage>();
             play.Until(() => bird.transform.position.x < 10f).ShootAt(bird.gameObject).Until(() => tutorial.currentTutorialPhase == 5, 2f);
-            play.Until(() => next.enabled).Do("click NextButton", "tap 1500 500", "wait 1", "tap 1500 500");
+            play.Until(() => next.enabled).Do("click NextButton", "wait 0.1");
+            Assert.Contains("JumpLoop @", play.Screen());
+            Assert.Contains("RightModalPanel @", play.Screen());
+            play.Do("tap 1500 500", "wait 1", "tap 1500 500");
             play.Until(() => tutorial.currentTutorialPhase == 7, 3f);
+            Assert.DoesNotContain("JumpLoop", play.Do("wait 0.1").Screen());
 
             // No jump: the spike hits, the world stops and the hit shows until Next.
             play.Until(() => play.Leader.CurrentState == GenericCharacterStateController.CharacterStates.hit, 6f);
