@@ -15,7 +15,7 @@ namespace UnityEngine.Advertisements
         private static string placement;
         private static Action<ShowResult> callback;
 
-        public static bool isShowing;
+        private static bool isShowing;
 
         public static bool IsReady(string placementId = null) { return true; }
 

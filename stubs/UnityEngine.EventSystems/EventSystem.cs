@@ -13,7 +13,7 @@ public class EventSystem
     public static EventSystem current => instance ?? (instance = new EventSystem());
     internal GameObject selected;
     // A newly selected object gets OnSelect on its active, enabled ISelectHandler components.
-    public void SetSelectedGameObject(GameObject selected)
+    internal void SetSelectedGameObject(GameObject selected)
     {
         if (ReferenceEquals(this.selected, selected)) return;
         this.selected = selected;

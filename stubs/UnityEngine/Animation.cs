@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine's animation (AnimationCurve, AnimationClip, AnimationEvent, Animator): parameters are kept;
-// clips the host attaches (SI AddClip) play their events and m_IsActive keys at step 6 of each frame.
+// Stand-in for UnityEngine's animation (AnimationCurve, AnimationClip, AnimationEvent, Animator): setting a parameter
+// starts the clip the host attached to it; clips the host attaches (SI AddClip) play their events and m_IsActive keys at step 6 of each frame.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -41,7 +41,7 @@ public class AnimationCurve
 
 public class AnimationEvent
 {
-    public string functionName = "", stringParameter = "";
+    public string functionName = "";
     public float time;
     public int intParameter;
 }
@@ -63,29 +63,25 @@ public class AnimationClip : Object
 public class Animator : Behaviour
 {
     class Play { public AnimationClip clip; public float time, done = -1f; public bool fresh = true; }
-    Dictionary<string, bool> bools = new();
-    Dictionary<string, int> ints = new();
     Dictionary<string, AnimationClip> clips = new();
     List<Play> playing = new();
 
-    // An Instantiate copy gets its own parameters and no playing clip.
+    // An Instantiate copy gets its own clips and no playing clip.
     internal void Copied()
     {
-        bools = new Dictionary<string, bool>(bools); ints = new Dictionary<string, int>(ints);
         clips = new Dictionary<string, AnimationClip>(clips);
         playing = new List<Play>();
     }
 
     // (SI) key: a trigger name, or "name=value" for SetBool/SetInteger ("selected" alone means "selected=true").
     public void AddClip(string key, AnimationClip clip) => clips[key] = clip;
-    public void SetTrigger(string name) { bools[name] = true; Begin(name); }
-    public void ResetTrigger(string name) => bools[name] = false;
+    public void SetTrigger(string name) => Begin(name);
+    public void ResetTrigger(string name) { }
     public void SetBool(string name, bool value)
     {
-        bools[name] = value;
         if (!Begin(name + "=" + (value ? "true" : "false")) && value) Begin(name);
     }
-    public void SetInteger(string name, int value) { ints[name] = value; Begin(name + "=" + value.ToString(CultureInfo.InvariantCulture)); }
+    public void SetInteger(string name, int value) { Begin(name + "=" + value.ToString(CultureInfo.InvariantCulture)); }
 
     // (Re)starts the clip of that key at time 0.
     bool Begin(string key)
@@ -120,14 +116,13 @@ public class Animator : Behaviour
         }
         if (playing.Count == 0) Engine.animators.Remove(this);
     }
-    // Like SendMessage; the argument follows the method's parameter type.
+    // Like SendMessage; a method that takes an int gets the event's int parameter.
     void Fire(AnimationEvent e)
     {
         foreach (var mb in go.comps.OfType<MonoBehaviour>().ToArray())
         {
             var p = Engine.ParameterType(mb, e.functionName);
-            object arg = p == typeof(int) ? e.intParameter
-                : p == typeof(string) ? e.stringParameter : p == typeof(AnimationEvent) ? (object)e : null;
+            object arg = p == typeof(int) ? (object)e.intParameter : null;
             if (!mb.destroyed) Engine.Send(mb, e.functionName, arg);
         }
     }

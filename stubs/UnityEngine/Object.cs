@@ -13,7 +13,7 @@ public class Object
     internal bool destroyed;
 
     public virtual string name { get => _name; set => _name = value; }
-    public int GetInstanceID() => id;
+    internal int GetInstanceID() => id;
     public override string ToString() => name;
     public override bool Equals(object other) => ReferenceEquals(this, other);
     public override int GetHashCode() => id;

@@ -37,5 +37,5 @@ public static class PlayerPrefs
     public static void SetInt(string key, int value) => Set(key, value.ToString(Inv));
     public static bool HasKey(string key) => Prefs.ContainsKey(key);
     public static void DeleteAll() { Prefs.Clear(); Save(); }
-    public static void Save() => File.WriteAllLines(filePath, Prefs.Select(p => p.Key + "=" + p.Value));
+    internal static void Save() => File.WriteAllLines(filePath, Prefs.Select(p => p.Key + "=" + p.Value));
 }

@@ -68,8 +68,8 @@ public static class Debug
 {
     public static void Log(object message) => Write(Text(message), "", LogType.Log);
     public static void LogWarning(object message) => Write("Warning: " + Text(message), "", LogType.Warning);
-    public static void LogError(object message) => Write("Error: " + Text(message), "", LogType.Error);
-    public static void LogException(Exception e) => Write("Exception: " + e.GetType().Name + ": " + e.Message + GameFrame(e), e.StackTrace ?? "", LogType.Exception);
+    internal static void LogError(object message) => Write("Error: " + Text(message), "", LogType.Error);
+    internal static void LogException(Exception e) => Write("Exception: " + e.GetType().Name + ": " + e.Message + GameFrame(e), e.StackTrace ?? "", LogType.Exception);
     static string Text(object message) => message?.ToString() ?? "Null";
     static void Write(string line, string stackTrace, LogType type)
     {

@@ -33,7 +33,7 @@ public class Transform : Component, IEnumerable
 
     public int childCount => children.Count;
     public Transform GetChild(int index) => children[index];
-    public void SetSiblingIndex(int index)
+    private void SetSiblingIndex(int index)
     {
         if (_parent == null) return; // root order is creation order
         _parent.children.Remove(this);
@@ -55,7 +55,7 @@ public class Transform : Component, IEnumerable
         get => _parent == null ? localPosition : _parent.position + localPosition;
         set => localPosition = _parent == null ? value : value - _parent.position;
     }
-    public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
+    internal Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
     public void Translate(Vector3 translation) => position += translation;
     public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
     public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
@@ -63,7 +63,7 @@ public class Transform : Component, IEnumerable
 
 public class RectTransform : Transform
 {
-    public Vector2 sizeDelta;
+    internal Vector2 sizeDelta;
     public Vector2 anchoredPosition
     {
         get => new Vector2(localPosition.x, localPosition.y);
