@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -16,9 +15,7 @@ public class GameOverTests
     // From the menu, a run that hits the first bird in reach, then dies on the spike.
     private static Play HitABirdThenDieOnTheSpike(Play play)
     {
-        EnemyOnDamage bird = null;
-        play.StartRun().Until(() => (bird = Object.FindObjectsOfType<EnemyOnDamage>().FirstOrDefault(b => b.transform.position.x < 9f)) != null);
-        return play.ShootAt(bird.gameObject).Until(() => bird.IsDead, 2f).Until(() => !play.Leader.IsAlive, 30f).Do("wait 0.1");
+        return play.StartRun().HitABird().Until(() => !play.Leader.IsAlive, 30f).Do("wait 0.1");
     }
 
     [Fact]

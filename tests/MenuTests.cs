@@ -121,9 +121,7 @@ public class MenuTests
             Assert.Contains("COIN_DOUBLER_ACTIVE=1", play.Prefs);
             // A recorded coin doubler doubles the coins an enemy gives.
             play.Do("click ShopBackButton", "wait 0.5", "click StartButton");
-            EnemyOnDamage bird = null;
-            play.Until(() => (bird = System.Linq.Enumerable.FirstOrDefault(Object.FindObjectsOfType<EnemyOnDamage>(), b => b.transform.position.x < 9f)) != null);
-            play.ShootAt(bird.gameObject).Until(() => bird.IsDead, 2f);
+            play.HitABird();
             Assert.Equal(2, play.Get<ScoringModel>().currentCoin);
         }
     }

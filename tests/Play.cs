@@ -113,6 +113,16 @@ public sealed class Play : IDisposable
         return Do("down 300 500", "move " + end, "up " + end);
     }
 
+    /// <summary>
+    /// Waits for the first bird in reach and shoots it dead.
+    /// </summary>
+    public Play HitABird()
+    {
+        EnemyOnDamage bird = null;
+        Until(() => (bird = Array.Find(UnityEngine.Object.FindObjectsOfType<EnemyOnDamage>(), b => b.transform.position.x < 9f)) != null);
+        return ShootAt(bird.gameObject).Until(() => bird.IsDead, 2f);
+    }
+
     public string Text(string name)
     {
         GameObject go = GameObject.Find(name);

@@ -95,10 +95,7 @@ public class WorldTests
             GamePlayVariables.Instance.invincible = true;
             var collected = new System.Collections.Generic.List<PoolableObject.Types>();
             play.Get<PowerUpsModel>().ActivatePowerUpEffectRequestedEvent.AddListener(collected.Add);
-            EnemyOnDamage bird = null;
-            play.Until(() => (bird = Object.FindObjectsOfType<EnemyOnDamage>().FirstOrDefault(b => b.transform.position.x < 9f)) != null);
-            play.ShootAt(bird.gameObject).Until(() => bird.IsDead, 2f);
-            play.Until(() => !GamePlayVariables.Instance.WorldIsMoving, 80f);
+            play.HitABird().Until(() => !GamePlayVariables.Instance.WorldIsMoving, 80f);
             Assert.NotNull(GameObject.Find("LevelEndFlag"));
             Assert.Contains(PoolableObject.Types.PowerUp_Guide, collected);
             Assert.DoesNotContain("[PauseButton]", play.Screen());
