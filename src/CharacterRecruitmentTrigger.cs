@@ -32,11 +32,11 @@ public class CharacterRecruitmentTrigger : MonoBehaviour
     {
         if (canBeTriggered)
         {
-            // The other collider must carry a CharacterRecruitmentTrigger; any other collider
-            // throws here.
+            // Only another recruitment zone is reported; any other collider is ignored.
             CharacterRecruitmentTrigger recruitmentZone = Other.gameObject.GetComponent<CharacterRecruitmentTrigger>();
 
-            OnRecruitmentZoneTriggerEntered.Invoke(recruitmentZone.GetRootCharacterObject());
+            if (recruitmentZone != null)
+                OnRecruitmentZoneTriggerEntered.Invoke(recruitmentZone.GetRootCharacterObject());
         }
     }
 }

@@ -951,7 +951,7 @@ public class GameManager : MonoBehaviour
 
         // The handler depends on the flag. A listener is added every time the end screen is
         // displayed.
-        if (!GamePlayVariables.Instance.ICloudSyncEnable)
+        if (GamePlayVariables.Instance.ICloudSyncEnable)
             endScreen.OnNewBestScore.AddListener(iCloudTools.SaveScoreOnTheCloud);
         else
             endScreen.OnNewBestScore.AddListener(NewBestScore);

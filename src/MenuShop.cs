@@ -381,7 +381,8 @@ public class MenuShop : MonoBehaviour
     void Update()
     {
         // Escape goes to the confirm popup first, then to the info popup, and only then to the
-        // back button. Both popups can act on the same key press.
+        // back button, which acts only while neither popup is open. Both popups can act on the
+        // same key press.
         if (_yesButton.interactable && _yesButton.gameObject.activeInHierarchy)
         {
             if (Input.GetKeyDown(KeyCode.Escape))
@@ -397,7 +398,8 @@ public class MenuShop : MonoBehaviour
                 OnClickOk();
             }
         }
-        else if (backButton.interactable && backButton.gameObject.activeInHierarchy)
+        else if (backButton.interactable && backButton.gameObject.activeInHierarchy
+            && !(_yesButton.interactable && _yesButton.gameObject.activeInHierarchy))
         {
             if (Input.GetKeyDown(KeyCode.Escape))
             {

@@ -171,7 +171,8 @@ public class ScoringViewManager : MonoBehaviour
         ScoringFeedbackDisplay feedbackDisplayRef = bonusFeedbackObject.GetComponent<ScoringFeedbackDisplay>();
         feedbackDisplayRef.DisplayFeedback(bonusLabel, BONUS_FEEDBACK_OUTLINE_COLOR, ScoringFeedbackDisplay.FeedbackAnimType.bonusPoints);
         // The display returns itself to the pool through PoolFeedbackObject when it finishes. The
-        // listener is added on every reuse and is never removed here.
+        // listener a previous use added is removed first, so a reused object is pooled once.
+        feedbackDisplayRef.FeedbackDisplayEndedEvent.RemoveListener(PoolFeedbackObject);
         feedbackDisplayRef.FeedbackDisplayEndedEvent.AddListener(PoolFeedbackObject);
         feedbackDisplayRef.transform.localScale = Vector3.one;
 

@@ -52,9 +52,10 @@ public class TutorialScreen : MonoBehaviour {
                     if (gestureDetails.TouchType == TouchTypes.Pressed || 
                         gestureDetails.TouchType == TouchTypes.Tapped)
                     {
-                        // Each qualifying press schedules another switch until the delay ends, so
-                        // several quick presses call PlayDragState more than once.
-                        Invoke("PlayDragState", delayBeforeNextTutorial);
+                        // Only the first qualifying press schedules the switch; presses within the
+                        // delay add none.
+                        if (!IsInvoking("PlayDragState"))
+                            Invoke("PlayDragState", delayBeforeNextTutorial);
                     }
                 }
                 break;

@@ -79,6 +79,7 @@ public class GameOverTests
     {
         using (Play play = new Play("TUTORIAL_ALREADY_SEEN_PREF=1\nTOTAL_COINS=50\n"))
         {
+            GamePlayVariables.Instance.ICloudSyncEnable = true;
             HitABirdThenDieOnTheSpike(play).Do("click NoThanksButton", "wait 1.2");
             ScoringModel scoring = play.Get<ScoringModel>();
             Assert.True(scoring.currentCoin > 0);
@@ -92,6 +93,8 @@ public class GameOverTests
             Assert.Contains("TOTAL_COINS=" + (50 + scoring.currentCoin), play.Prefs);
             Assert.Contains(play.Log, line => line.StartsWith("[analytics] gameOver {kills=1,"));
             Assert.Contains("BEST_SCORE=" + scoring.currentScore, play.Prefs);
+            // With the cloud sync on, the new best goes to the cloud.
+            Assert.Contains(play.Log, line => line.StartsWith("[icloud] synchronized"));
             // The kill and distance objectives were reached: the level counts up from 0 to 2.
             play.Do("wait 1.1");
             Assert.Equal("Lvl 2", play.Text("EndLvlText"));
@@ -147,6 +150,8 @@ public class GameOverTests
             HitABirdThenDieOnTheSpike(play).Do("click NoThanksButton", "wait 2");
             int runCoins = play.Get<ScoringModel>().currentCoin;
             Assert.True(runCoins > 0);
+            // The cloud sync is off: the new best stays on the device.
+            Assert.DoesNotContain(play.Log, line => line.StartsWith("[icloud]"));
             play.Do("click RestartButton", "wait 0.1");
             Assert.NotSame(firstMenu, MenuManager.Instance);
             string screen = play.Screen();

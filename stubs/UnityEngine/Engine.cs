@@ -249,6 +249,7 @@ public static class Engine
     {
         foreach (var t in timers) if (t.owner == mb && (name == null || t.name == name)) t.dead = true;
     }
+    internal static bool IsInvoking(MonoBehaviour mb, string name) => timers.Exists(t => !t.dead && t.owner == mb && t.name == name);
 
     // ---- coroutines: the first step runs at once; the others at step 4 of a later frame
     internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)

@@ -71,6 +71,7 @@ public class MonoBehaviour : Behaviour
     public void Invoke(string methodName, float time) => Engine.AddTimer(this, methodName, time);
     public void CancelInvoke() => Engine.CancelTimers(this, null);
     public void CancelInvoke(string methodName) => Engine.CancelTimers(this, methodName);
+    public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
     public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
     public void StopAllCoroutines() => Engine.KillCoroutines(this);
 }
