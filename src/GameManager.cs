@@ -290,6 +290,8 @@ public class GameManager : MonoBehaviour
 
         worldStateController.OnWorldIsStoppedEvent.RemoveListener(OnWorldStopped);
         worldStateController.OnWorldIsMovingEvent.RemoveListener(OnWorldMoving);
+
+        currentTouchControl.OnGesture.RemoveListener(OnInputReceived);
     }
 
     void Start()
@@ -372,7 +374,8 @@ public class GameManager : MonoBehaviour
 
         MakeFlyingBirdFlyingAgain();
         MenuManager.Instance.RestartMenu();
-        // Listeners on the pause handler and world controller are detached before the reload.
+        // Listeners on the pause handler, world controller and the kept touch controller are
+        // detached before the reload.
         RemoveGameManagerListeners();
         SceneManager.LoadScene(SceneManager.GetActiveScene().name);
     }
