@@ -383,7 +383,8 @@ public class MenuShop : MonoBehaviour
         // Escape goes to the confirm popup first, then to the info popup, and only then to the
         // back button, which acts only while neither popup is open. Both popups can act on the
         // same key press.
-        if (_yesButton.interactable && _yesButton.gameObject.activeInHierarchy)
+        bool confirmPopUpOpen = _yesButton.interactable && _yesButton.gameObject.activeInHierarchy;
+        if (confirmPopUpOpen)
         {
             if (Input.GetKeyDown(KeyCode.Escape))
             {
@@ -398,8 +399,7 @@ public class MenuShop : MonoBehaviour
                 OnClickOk();
             }
         }
-        else if (backButton.interactable && backButton.gameObject.activeInHierarchy
-            && !(_yesButton.interactable && _yesButton.gameObject.activeInHierarchy))
+        else if (backButton.interactable && backButton.gameObject.activeInHierarchy && !confirmPopUpOpen)
         {
             if (Input.GetKeyDown(KeyCode.Escape))
             {
